@@ -1,0 +1,54 @@
+using System;
+using UnityEngine;
+using UnityScript;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class KeyPickupScript : MonoBehaviour
+{
+	private int enabledVar;
+	public string displayMessage;
+	public float secondsToDisplay;
+	public AudioClip soundFX;
+
+	public KeyPickupScript()
+	{
+		displayMessage = "You picked up a key.";
+		secondsToDisplay = 3;
+	}
+	/// <summary>
+	/// Destroy is requested every frame after pickup; the object is removed secondsToDisplay after
+	/// the first request, so the message shows that long.
+	/// </summary>
+	public virtual void Update()
+	{
+		if (enabledVar == 1)
+		{
+			UnityEngine.Object.Destroy(((Component)this).gameObject, secondsToDisplay);
+		}
+	}
+
+	public virtual void OnGUI()
+	{
+		if (enabledVar == 1)
+		{
+			GUI.Box(new Rect(0, 0, Camera.main.pixelWidth, 30), displayMessage);
+		}
+	}
+
+	public virtual void OnTriggerEnter(Collider other)
+	{
+		// enabledVar guards against a second pickup while the hidden object still exists.
+		if (((Component)other).tag == "Player" && enabledVar == 0)
+		{
+			enabledVar = 1;
+			((Component)this).gameObject.renderer.enabled = false;
+			((Component)this).audio.clip = soundFX;
+			((Component)this).audio.Play();
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,129 @@
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+
+/// <summary>
+/// Drives a wheeled vehicle through WheelColliders while enabledVehicle is 1. While it is 0 the
+/// rear wheels brake and no wheel gets motor torque.
+/// </summary>
+[Serializable]
+public class LandVehicleScript : MonoBehaviour
+{
+    public void Awake () 
+    {
+        // The rigidbody's center of mass is taken from a marker object's local position, so
+        // centerOfMassObj must be a child placed where the weight should sit.
+        rigidbody.centerOfMass = centerOfMassObj.transform.localPosition;
+    }
+
+    public virtual void FixedUpdate () 
+    {
+        bool isKinematicVar = true;
+        // enabledVehicle starts at 0, so the vehicle stays braked until something sets it to 1.
+        if (enabledVehicle == 0 )
+        {
+            for ( int i = 0; i < rearWheels.Length; i++ )
+            {
+                ((WheelCollider)rearWheels[i].collider).brakeTorque = 1000;
+            }
+            for ( int j = 0; j < rearWheels.Length; j++ )
+            {
+                ((WheelCollider)rearWheels[j].collider).motorTorque = speedVar*0;
+            }
+            for ( int k = 0; k < frontWheels.Length; k++ )
+            {
+                ((WheelCollider)frontWheels[k].collider).motorTorque = speedVar*0;
+            }
+        }
+
+        if ( enabledVehicle == 1 )
+        {
+
+            // Driving needs a non-kinematic body so that wheel torque can move it.
+            if ( rigidbody.isKinematic == isKinematicVar )
+            {
+                rigidbody.isKinematic = false;
+            }
+
+            // Torque is only written while the axis is nonzero, so on release the last torque
+            // stays applied.
+            if ( Input.GetAxis("Vertical") != 0 )
+            {
+                for ( int l = 0; l < rearWheels.Length; l++ )
+                {
+                    ((WheelCollider)rearWheels[l].collider).motorTorque = speedVar*Input.GetAxis("Vertical");
+                }
+                for ( int m = 0; m < frontWheels.Length; m++ )
+                {
+                    ((WheelCollider)frontWheels[m].collider).motorTorque = speedVar*Input.GetAxis("Vertical");
+                }
+            }
+
+            // Braking holds 1000 on the rear wheels, and nothing in this method lowers brakeTorque
+            // back to zero.
+            if ( Input.GetButton ("Jump") )
+            {
+                for ( int n = 0; n < rearWheels.Length; n++ )
+                {
+                 ((WheelCollider)rearWheels[n].collider).brakeTorque = 1000;
+                }
+            }
+
+            if ( Input.GetAxis("Horizontal") != 0 )
+            {
+                for ( int o = 0; o < frontWheels.Length; o++ )
+                {
+                    ((WheelCollider)frontWheels[o].collider).steerAngle = turnAngle*Input.GetAxis("Horizontal");
+                }
+                // Yaws the body directly as well as steering the wheels, at turnAngle degrees per
+                // second when the input is full.
+                transform.Rotate(0,turnAngle*Time.deltaTime*Input.GetAxis("Horizontal"),0);
+            }
+
+            // Leaving is refused within 2 seconds of timeVar.
+            if ( Input.GetButtonDown("Vehicle") && !(Mathf.Abs(Time.time-timeVar) <= 2)  )
+            {
+                // The exit is blocked by anything within 10 units to the vehicle's right, which is
+                // the drop-off side.
+                if ( !(Physics.Raycast(transform.position, transform.TransformDirection(Vector3.right), 10)) )
+                {
+                    enabledVehicle = 0;
+                    tempObj = (GameObject)Instantiate (playerFPS, playerDropOff.transform.position, playerDropOff.transform.rotation);
+                    // Keeps only the yaw so the spawned player stands upright.
+                    tempObj.transform.eulerAngles = new Vector3 (0, tempObj.transform.eulerAngles.y, 0);
+                }
+                else
+                {
+                    // Spawns an overlay that shows a 3-second warning bar across the full screen
+                    // width.
+                    tempObj = (GameObject)Instantiate (overlayObj, transform.position, transform.rotation);
+                    tempComp = (TriggerStoryTextScript)tempObj.GetComponent("TriggerStoryTextScript");
+                    tempComp.quickTextObj = true; 
+                    tempComp.textMessageText[0] = "Can't Leave Vehicle, Something is in the way!";
+                    tempComp.textMessagePosition = new Vector2 (0,0);
+                    tempComp.textMessageSize = new Vector2 (Camera.main.pixelWidth, 30);
+                    tempComp.textMessageTime = 3;
+                }
+            }
+        } 
+    }
+
+    public GameObject[] frontWheels;
+    public GameObject[] rearWheels;
+    public float speedVar;
+    public float turnAngle;
+    private int enabledVehicle;
+    public GameObject cameraObj;
+    public float upLookMax = 315;
+    public float downLookMax = 65;
+    public float rightLookMax = 310;
+    public float leftLookMax = 45;
+    private float timeVar;
+    public float mouseMove = 15;
+    public GameObject playerFPS;
+    public GameObject playerDropOff;
+    public GameObject overlayObj;
+    private GameObject tempObj;
+    private TriggerStoryTextScript tempComp;
+    public GameObject centerOfMassObj;
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Collections;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+
+/// <summary>
+/// Older avatar that drives a CharacterController directly, with a hand-rolled jump.
+/// </summary>
+[Serializable]
+public class PlayerFPSScriptOld : MonoBehaviour
+{
+    public float playerSpeed;
+    public float turnSpeed;
+    public float jumpSpeed;
+    public int healthVar;
+    public GameObject cameraObj;
+    public UnityScript.Lang.Array vehicleArray = new UnityScript.Lang.Array();
+    object cameraComp;
+    float jumping;
+
+    public virtual void Awake()
+    {
+        this.cameraComp = Camera.main.GetComponent("CameraScript");
+        UnityRuntimeServices.Invoke(cameraComp, "ChangeTarget", (new object[] { cameraObj }), typeof(MonoBehaviour));
+        // Clears pitch and then roll on spawn so the avatar stands upright whatever rotation it
+        // was created with.
+        int resetPitch = 0;
+        UnityEngine.Vector3 pitchAngles = transform.eulerAngles;
+        float newPitch;
+        pitchAngles.x = newPitch = resetPitch;
+        UnityEngine.Vector3 newPitchAngles;
+        transform.eulerAngles = newPitchAngles = pitchAngles;
+        int resetRoll = 0;
+        UnityEngine.Vector3 rollAngles = transform.eulerAngles;
+        float newRoll;
+        rollAngles.z = newRoll = resetRoll;
+        UnityEngine.Vector3 newRollAngles;
+        transform.eulerAngles = newRollAngles = rollAngles;
+    }
+
+    public virtual void OnTriggerEnter(Collider other)
+    {
+        vehicleArray.Add(((object)(other.gameObject)));
+    }
+
+    public virtual void OnTriggerExit(Collider other)
+    {
+        int i = 0;
+        object vehicle;
+        for (IEnumerator vehicleEnumerator = UnityRuntimeServices.GetEnumerator(vehicleArray); vehicleEnumerator.MoveNext();)
+        {
+            vehicle = vehicleEnumerator.Current;
+            if (RuntimeServices.EqualityOperator(vehicle, (object)(other.gameObject)))
+            {
+                ((System.Collections.CollectionBase)(vehicleArray)).RemoveAt(i);
+            }
+
+            i++;
+        }
+    }
+
+    public virtual void FixedUpdate()
+    {
+        UnityEngine.Vector3 moveVar = default(UnityEngine.Vector3);
+        bool tempBool = true;
+        // jumping below 1 is treated as no jump. At 1 or above it decays by 10% per step, e.g. 10,
+        // 9, 8.1, until it drops under 1.
+        if (jumping < 1)
+        {
+            jumping = 0;
+            moveVar = new Vector3(0, 0, 0);
+        }
+
+        if (jumping >= 1)
+        {
+            jumping = (jumping * 0.9f);
+        }
+
+        CharacterController controller = (CharacterController)GetComponent(typeof(CharacterController));
+        if (Input.GetButtonDown("Vehicle"))
+        {
+            IEnumerator vehicleEnumerator = UnityRuntimeServices.GetEnumerator(vehicleArray);
+            object vehicle, vehicleScript;
+            while (vehicleEnumerator.MoveNext())
+            {
+                vehicle = vehicleEnumerator.Current;
+                if (RuntimeServices.ToBool(vehicle) && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(vehicle, "tag"), "Hovercraft"))
+                {
+                    vehicleScript = UnityRuntimeServices.Invoke(vehicle, "GetComponent", (new object[] { "HovercraftControls" }), typeof(MonoBehaviour));
+                    UnityRuntimeServices.Update(vehicleEnumerator, vehicle);
+                    UnityRuntimeServices.Invoke(cameraComp, "ChangeTarget", (new object[] { UnityRuntimeServices.GetProperty(vehicleScript, "cameraObj") }), typeof(MonoBehaviour));
+                    RuntimeServices.SetProperty(vehicleScript, "enabledVehicle", 1);
+                    RuntimeServices.SetProperty(vehicleScript, "timeVar", UnityEngine.Time.time);
+                    UnityEngine.Object.Destroy(gameObject);
+                }
+            }
+        }
+
+        // Walking, jumping, turning and running take input only while grounded and not mid-jump.
+        if ((controller.isGrounded == tempBool && jumping == 0))
+        {
+            if (Input.GetAxis("Vertical") != 0)
+            {
+                moveVar += (transform.TransformDirection(UnityEngine.Vector3.forward) * playerSpeed) * Input.GetAxis("Vertical");
+            }
+
+            if (Input.GetAxis("Horizontal") != 0)
+            {
+                moveVar += (transform.TransformDirection(UnityEngine.Vector3.right) * playerSpeed) * Input.GetAxis("Horizontal");
+            }
+
+            if ((Input.GetButtonDown("Jump") && jumping == 0))
+            {
+                jumping = jumpSpeed;
+            }
+
+            if (Input.GetAxis("Mouse X") != 0)
+            {
+                transform.Rotate(0, (this.turnSpeed * Input.GetAxis("Mouse X")), 0);
+            }
+
+            if (Input.GetButton("Run"))
+            {
+                moveVar = (moveVar * 2);
+            }
+        }
+
+        // SimpleMove ignores the y component and applies gravity itself, so the jumping value
+        // added here has no vertical effect.
+        moveVar.y = (moveVar.y + jumping);
+        controller.SimpleMove(moveVar);
+        MonoBehaviour.print(moveVar);
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+
+using Random = UnityEngine.Random;
+
+/// <summary>
+/// Hovering enemy. It idles at a set height until the player enters its trigger, then turns toward
+/// the player, closes in and fires.
+/// </summary>
+[Serializable]
+public class ShockDroidScript : MonoBehaviour
+{
+    GameObject playerObj;
+    public float rotationSpeed;
+    public float distanceToMove;
+    public float speedVar;
+    public float heightVar;
+    int enabledVar;
+    public GameObject muzzleOne;
+    public float timeToShoot;
+    float lastTimeShot;
+    public float angleAllowed;
+    public float rateOfFire;
+    public float howManyBullets;
+    public GameObject bulletPrefab;
+    public int healthVar;
+    public int playerBulletVar;
+    public int hovercraftMissileVar;
+    public GameObject explosionObj;
+    public bool useTerrain = true;
+    public float setHeightVar = 1.5f;
+
+    public virtual void Awake()
+    {
+        lastTimeShot = Time.time;
+        // Keeps physics from tipping the droid. Yaw is set from code each step.
+        rigidbody.freezeRotation = true;
+    }
+
+    public virtual void OnTriggerEnter(Collider other)
+    {
+        if ((other.tag == "Player" || other.tag == "MainCamera"))
+        {
+            enabledVar = 1;
+            // The first tagged object to enter becomes the target. Leaving the trigger never
+            // clears it.
+            playerObj = other.gameObject;
+        }
+    }
+
+    public virtual void OnTriggerExit(Collider other)
+    {
+    }
+
+    public virtual void OnCollisionEnter(Collision colInfo)
+    {
+        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(((object)(colInfo.gameObject)), "tag"), "PlayerBullet"))
+        {
+            healthVar = healthVar - playerBulletVar;
+        }
+
+        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(((object)(colInfo.gameObject)), "tag"), "Missile"))
+        {
+            healthVar = healthVar - hovercraftMissileVar;
+        }
+    }
+
+    public virtual void FixedUpdate()
+    {
+        // Destroy is deferred, so the rest of this step still runs after the explosion spawns.
+        if (healthVar <= 0)
+        {
+            Instantiate(explosionObj, transform.position, transform.rotation);
+            Destroy(gameObject);
+        }
+
+        Vector3 directionVar;
+        Quaternion damping;
+        float terrainHeight;
+        Vector3 pitchAngles;
+        float fixedHeight;
+        Vector3 rollAngles;
+        float idleTerrainHeight;
+        Vector3 terrainPosition;
+        float idleFixedHeight;
+        Vector3 fixedPosition;
+        Vector3 idleTerrainPosition;
+        if (enabledVar == 1)
+        {
+            directionVar = (playerObj.transform.position - transform.position);
+            damping = Quaternion.LookRotation(directionVar);
+            // Turns at most rotationSpeed degrees per second toward the player. Pitch and roll are
+            // then zeroed so it stays level.
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, damping, rotationSpeed * Time.deltaTime);
+            int zeroPitch = 0;
+            pitchAngles = transform.eulerAngles;
+            float newPitch;
+            pitchAngles.x = newPitch = zeroPitch;
+            Vector3 newPitchAngles;
+            transform.eulerAngles = newPitchAngles = pitchAngles;
+            int zeroRoll = 0;
+            rollAngles = transform.eulerAngles;
+            float newRoll;
+            rollAngles.z = newRoll = zeroRoll;
+            Vector3 newRollAngles;
+            transform.eulerAngles = newRollAngles = rollAngles;
+            // Thrust is applied only while the player is farther than distanceToMove, so it stops
+            // at that range.
+            if (!(distanceToMove >= Vector3.Distance(transform.position, playerObj.transform.position)))
+            {
+                rigidbody.AddRelativeForce(Vector3.forward * speedVar);
+            }
+
+            // Fires only when the aim is within angleAllowed degrees of the player and more than
+            // timeToShoot seconds have passed since the last shot.
+            if (!(angleAllowed <= Quaternion.Angle(damping, transform.rotation)) && !(timeToShoot >= Mathf.Abs((Time.time - lastTimeShot))))
+            {
+                lastTimeShot = Time.time;
+                Instantiate(bulletPrefab, muzzleOne.transform.position, muzzleOne.transform.rotation);
+            }
+
+            if (useTerrain)
+            {
+                // Height is set directly each step, heightVar above the terrain sample. Any
+                // vertical physics motion is overwritten.
+                terrainHeight = (Terrain.activeTerrain.SampleHeight(transform.position) + heightVar);
+                terrainPosition = transform.position;
+                float newTerrainY;
+                terrainPosition.y = newTerrainY = terrainHeight;
+                Vector3 newTerrainPosition;
+                transform.position = newTerrainPosition = terrainPosition;
+            }
+
+            else
+            {
+                // Without terrain the droid holds the absolute height setHeightVar.
+                fixedHeight = setHeightVar;
+                fixedPosition = transform.position;
+                float newFixedY;
+                fixedPosition.y = newFixedY = fixedHeight;
+                Vector3 newFixedPosition;
+                transform.position = newFixedPosition = fixedPosition;
+            }
+        }
+
+        // Idle droids still snap to hover height but neither turn nor move.
+        if (enabledVar == 0)
+        {
+            if (useTerrain)
+            {
+                idleTerrainHeight = (Terrain.activeTerrain.SampleHeight(transform.position) + heightVar);
+                idleTerrainPosition = transform.position;
+                float newIdleTerrainY;
+                idleTerrainPosition.y = newIdleTerrainY = idleTerrainHeight;
+                Vector3 newIdleTerrainPosition;
+                transform.position = newIdleTerrainPosition = idleTerrainPosition;
+            }
+
+            else
+            {
+                idleFixedHeight = setHeightVar;
+                Vector3 idleFixedPosition = transform.position;
+                float newIdleFixedY;
+                idleFixedPosition.y = newIdleFixedY = idleFixedHeight;
+                Vector3 newIdleFixedPosition;
+                transform.position = newIdleFixedPosition = idleFixedPosition;
+            }
+        }
+    }
+
+    public virtual void Main()
+    {
+        this.playerObj = GameObject.FindWithTag("MainCamera");
+    }
+}

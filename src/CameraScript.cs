@@ -17,7 +17,7 @@ public class CameraScript : MonoBehaviour
     /// </summary>
     public static GameObject cameraObj;
     public string insideText;
-    string stateOfProgram;
+    public string stateOfProgram;
     public bool toggleTerrainDetail;
     public int xSpacingForOptions;
     public int ySpacingForOptions;
@@ -189,7 +189,12 @@ public class CameraScript : MonoBehaviour
             // Toolbar index 0, 1 or 2 selects the divisor 3, 2 or 1 in ChangeHealth.
             stateOfDifficulty = GUI.Toolbar(new Rect(camera.pixelWidth / 2 - xPlacement, 4 * ySpacingForOptions + yPlacement, widthOfButtons, 30), stateOfDifficulty, temp);
             if (GUI.Button(new Rect(camera.pixelWidth / 2 - xPlacement, 5 * ySpacingForOptions + yPlacement, widthOfButtons, 30), "Back to Main Menu"))
+            {
+                // Time and audio restart, or the next level would begin paused.
+                Time.timeScale = 1.0f;
+                AudioListener.pause = false;
                 Application.LoadLevel(0);
+            }
         }
         if (RuntimeServices.EqualityOperator(stateOfProgram, "Controls"))
         {

@@ -62,7 +62,7 @@ public class FloatingAndroidScript : MonoBehaviour
             enabledVar = 1;
             // HovercraftControls is found by name and called late-bound, so when the player is on
             // foot with no such component this step is skipped.
-            object android = playerObj.GetComponent("HovercraftControls");
+            object android = playerObj.transform.root.GetComponent("HovercraftControls");
             if (!RuntimeServices.EqualityOperator(android, null))
             {
                 UnityRuntimeServices.Invoke(android, "AddTarget", new object[] {gameObject}, typeof(MonoBehaviour));
@@ -76,7 +76,7 @@ public class FloatingAndroidScript : MonoBehaviour
             || other.tag == "MainCamera")
         {
             enabledVar = 0;
-            object android = playerObj.GetComponent("HovercraftControls");
+            object android = playerObj.transform.root.GetComponent("HovercraftControls");
             if (!RuntimeServices.EqualityOperator(android, null))
             {
                 UnityRuntimeServices.Invoke(android, "RemoveTarget", new object[] {gameObject}, typeof(MonoBehaviour));

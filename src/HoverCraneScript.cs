@@ -9,7 +9,7 @@ public class HoverCraneScript : MonoBehaviour
     
     public float turnAngle = 0;
     
-    int enabledVehicle = 0;
+    public int enabledVehicle = 0;
     
     public GameObject cameraObj;
     
@@ -21,7 +21,7 @@ public class HoverCraneScript : MonoBehaviour
     
     public float leftLookMax = 295;
     
-    float timeVar = 0;
+    public float timeVar = 0;
     
     public float mouseMove = 15;
     
@@ -129,8 +129,8 @@ public class HoverCraneScript : MonoBehaviour
 			cameraObj.transform.localEulerAngles = localEulerAngles;
             if (Input.GetButtonDown("Vehicle"))
             {
-                // The exit is blocked for 2 seconds after timeVar. Nothing shown here sets
-                // timeVar, so it stays 0.
+                // The exit is blocked for 2 seconds after timeVar, the boarding time that the
+                // player's script sets.
                 if ((Mathf.Abs(Time.time - timeVar) > 2))
                 {
                     // The player can leave only if nothing lies within 10 units along the craft's

@@ -27,9 +27,9 @@ public class HovercraftControls : MonoBehaviour
 	public UnityScript.Lang.Array targetListArray;
 	private GameObject missileTarget;
 	public float missileAngle;
-	private int enabledVehicle;
+	public int enabledVehicle;
 	public GameObject playerFPS;
-	private float timeVar;
+	public float timeVar;
 	public GameObject playerDropOff;
 	public Texture healthHUD;
 	public int healthVar;

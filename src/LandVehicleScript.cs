@@ -112,13 +112,13 @@ public class LandVehicleScript : MonoBehaviour
     public GameObject[] rearWheels;
     public float speedVar;
     public float turnAngle;
-    private int enabledVehicle;
+    public int enabledVehicle;
     public GameObject cameraObj;
     public float upLookMax = 315;
     public float downLookMax = 65;
     public float rightLookMax = 310;
     public float leftLookMax = 45;
-    private float timeVar;
+    public float timeVar;
     public float mouseMove = 15;
     public GameObject playerFPS;
     public GameObject playerDropOff;

@@ -52,7 +52,7 @@ public class TowerSpinnerScript : MonoBehaviour {
 	public virtual void OnTriggerEnter ( Collider other  )   {
 		if(other.tag=="Player"|| other.tag=="MainCamera"){
 			enabledVar = 1;
-			HovercraftControls hovercraftControls = playerObj.GetComponent("HovercraftControls") as HovercraftControls;
+			HovercraftControls hovercraftControls = playerObj.transform.root.GetComponent("HovercraftControls") as HovercraftControls;
         	if(hovercraftControls != null) hovercraftControls.AddTarget(gameObject);
 		}
 	}
@@ -60,7 +60,7 @@ public class TowerSpinnerScript : MonoBehaviour {
 	public virtual void OnTriggerExit ( Collider other  )   {
 		if(other.tag=="Player" || other.tag=="MainCamera"){
 			enabledVar = 0;
-			HovercraftControls hovercraftControls = playerObj.GetComponent("HovercraftControls") as HovercraftControls;
+			HovercraftControls hovercraftControls = playerObj.transform.root.GetComponent("HovercraftControls") as HovercraftControls;
         	if(hovercraftControls != null) hovercraftControls.RemoveTarget(gameObject);
 		}
 	}

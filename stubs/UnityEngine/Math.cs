@@ -103,8 +103,8 @@ namespace UnityEngine
                 double m02 = 2 * (qx * qz + qw * qy), m12 = 2 * (qy * qz - qw * qx), m22 = 1 - 2 * (qx * qx + qy * qy);
                 double m10 = 2 * (qx * qy + qw * qz), m11 = 1 - 2 * (qx * qx + qz * qz);
                 double m00 = 1 - 2 * (qy * qy + qz * qz), m20 = 2 * (qx * qz - qw * qy);
-                double pitch = Math.Asin(Math.Clamp(-m12, -1, 1)), yaw, roll;
-                if (Math.Abs(m12) < 0.999999)
+                double cosPitch = Math.Sqrt(m02 * m02 + m22 * m22), pitch = Math.Atan2(-m12, cosPitch), yaw, roll;
+                if (cosPitch > 1e-6)
                 {
                     yaw = Math.Atan2(m02, m22);
                     roll = Math.Atan2(m10, m11);

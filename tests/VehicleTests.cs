@@ -36,7 +36,7 @@ public class VehicleTests : GameTest
         Assert.Equal(60, t.eulerAngles.y, 0);
         Press("Vehicle");
         Assert.Equal(1, Printed("spawned: Player(Clone)"));
-        Assert.Equal(0, craft.enabledVehicle);
+        Assert.Equal(0, Get<int>(craft, "enabledVehicle"));
         Assert.Same(GameObject.FindWithTag("Player").GetComponent<PlayerFPSScript>().cameraObj, CameraScript.cameraObj);
     }
 

@@ -17,8 +17,6 @@ namespace UnityEngine
         /// <summary>Builds level n when Application.LoadLevel asks for it.</summary>
         public static Action<int> BuildLevel;
         public static IReadOnlyList<GUIControl> Drawn => GUI.drawn;
-        static HashSet<string> pressed = new HashSet<string>();
-        static Vector2? pendingClick;
 
         /// <summary>An empty scene at time 0 with no input.</summary>
         public static void Reset()
@@ -29,8 +27,7 @@ namespace UnityEngine
             Time.fixedDeltaTime = 0.02f;
             Scene.fixedTime = 0;
             Hold();
-            pressed.Clear();
-            pendingClick = null;
+            GUI.pending = null;
             GUI.drawn.Clear();
             Screen.lockCursor = false;
             Screen.width = 800;
@@ -44,16 +41,16 @@ namespace UnityEngine
         public static void Hold(IEnumerable<string> buttons, IDictionary<string, float> axes)
         {
             Input.held = new HashSet<string>(buttons);
-            pressed = new HashSet<string>(buttons);
+            Input.pressed = new HashSet<string>(buttons);
             Input.axes = new Dictionary<string, float>(axes);
         }
 
         /// <summary>Clicks at the GUI point (x, y) in the next frame.</summary>
-        public static void Click(float x, float y) => pendingClick = new Vector2(x, y);
+        public static void Click(float x, float y) => GUI.pending = new Vector2(x, y);
 
         public static void Step(int frames = 1)
         {
-            for (int i = 0; i < frames; i++) Scene.Frame(ref pressed, ref pendingClick);
+            for (int i = 0; i < frames; i++) Scene.Frame();
         }
     }
 
@@ -81,12 +78,12 @@ namespace UnityEngine
             Application.levelToLoad = null;
         }
 
-        internal static void Frame(ref HashSet<string> pressed, ref Vector2? click)
+        internal static void Frame()
         {
-            Input.down = pressed;
-            pressed = new HashSet<string>();
-            GUI.click = click;
-            click = null;
+            Input.down = Input.pressed;
+            Input.pressed = new HashSet<string>();
+            GUI.click = GUI.pending;
+            GUI.pending = null;
             Time.now += 0.02 * Time.timeScale;
             while (Time.fixedDeltaTime > 0 && fixedTime + Time.fixedDeltaTime <= Time.now + 1e-6)
             {

@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -23,12 +22,11 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         /// <summary>Copies the whole hierarchy as an active object, then runs Awake and Main.</summary>
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject source = original is Component c ? c.gameObject : (GameObject)original;
+            var source = (GameObject)original;
             var map = new Dictionary<Object, Object>();
             GameObject copy = Scene.Copy(source, null, map);
             foreach (var pair in map)
@@ -38,7 +36,7 @@ namespace UnityEngine
             copy.transform.rotation = rotation;
             Scene.Log("spawned: " + copy.name);
             copy.active = true;
-            return original is Component ? map[original] : copy;
+            return copy;
         }
 
         public static void Destroy(Object obj) => Destroy(obj, 0);
@@ -76,7 +74,6 @@ namespace UnityEngine
             AddComponent(typeof(Transform));
             Scene.objects.Add(this);
         }
-        public GameObject() : this("New Game Object") { }
 
         /// <summary>An object built inactive is a prefab until it is activated.</summary>
         public bool active
@@ -121,7 +118,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public Rigidbody rigidbody => gameObject.rigidbody;
         public Collider collider => gameObject.collider;
         public Camera camera => gameObject.camera;

@@ -87,7 +87,7 @@ namespace UnityEngine
     public static class GUI
     {
         internal static List<GUIControl> drawn = new List<GUIControl>();
-        internal static Vector2? click;
+        internal static Vector2? click, pending;
 
         /// <summary>Records the control; a control that can be clicked takes the click inside it,
         /// and clickX tells where it fell.</summary>
@@ -142,7 +142,7 @@ namespace UnityEngine
     /// <summary>The buttons and axes the host holds.</summary>
     public static class Input
     {
-        internal static HashSet<string> held = new HashSet<string>(), down = new HashSet<string>();
+        internal static HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), pressed = new HashSet<string>();
         internal static Dictionary<string, float> axes = new Dictionary<string, float>();
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0;
         public static bool GetButton(string buttonName) => held.Contains(buttonName);

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, VelocityChange }
 
     public class Rigidbody : Component
     {
@@ -19,14 +19,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
-            float dt = Time.fixedDeltaTime;
-            velocity += mode switch
-            {
-                ForceMode.Force => force / mass * dt,
-                ForceMode.Acceleration => force * dt,
-                ForceMode.Impulse => force / mass,
-                _ => force,
-            };
+            velocity += mode == ForceMode.Force ? force / mass * Time.fixedDeltaTime : force;
         }
         public void AddRelativeForce(Vector3 force) => AddRelativeForce(force, ForceMode.Force);
         public void AddRelativeForce(Vector3 force, ForceMode mode) => AddForce(transform.rotation * force, mode);
@@ -130,17 +123,13 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
-        public float distance;
-        public Collider collider;
+        public Vector3 point;
     }
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
+        internal Collider collider;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.rigidbody;
     }
 
     /// <summary>Flat ground at its object's height.</summary>
@@ -174,23 +163,22 @@ namespace UnityEngine
                 foreach (Component c in o.components)
                 {
                     float t = -1;
-                    Vector3 normal = Vector3.up;
                     if (c is Terrain terrain && dir.y < 0 && origin.y >= terrain.SampleHeight(origin))
                         t = (terrain.SampleHeight(origin) - origin.y) / dir.y;
                     else if (c is Collider box && !box.isTrigger && !(box is WheelCollider) && !box.Contains(origin))
-                        t = Entry(origin, dir, box, out normal);
+                        t = Entry(origin, dir, box);
                     if (t < 0 || t > best) continue;
                     best = t;
                     found = true;
-                    hitInfo = new RaycastHit { point = origin + dir * t, normal = normal, distance = t, collider = c as Collider };
+                    hitInfo = new RaycastHit { point = origin + dir * t };
                 }
             }
             return found;
         }
 
-        static float Entry(Vector3 origin, Vector3 dir, Collider box, out Vector3 normal)
+        /// <summary>How far along the ray it enters the box, or -1.</summary>
+        static float Entry(Vector3 origin, Vector3 dir, Collider box)
         {
-            normal = Vector3.zero;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
             Vector3 centre = box.transform.position, half = box.half;
             for (int axis = 0; axis < 3; axis++)
@@ -204,11 +192,7 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (-h - o) / d, t2 = (h - o) / d;
-                if (Math.Min(t1, t2) > near)
-                {
-                    near = Math.Min(t1, t2);
-                    normal = new Vector3(axis == 0 ? -Math.Sign(d) : 0, axis == 1 ? -Math.Sign(d) : 0, axis == 2 ? -Math.Sign(d) : 0);
-                }
+                near = Math.Max(near, Math.Min(t1, t2));
                 far = Math.Min(far, Math.Max(t1, t2));
             }
             return near <= far && near >= 0 ? near : -1;

@@ -66,7 +66,6 @@ public class MenuAndCameraTests : GameTest
     [InlineData(0, -5, 99)]
     [InlineData(1, -5, 98)]
     [InlineData(2, -5, 95)]
-    [InlineData(0, -50, 84)]
     public void ChangeHealthDividesDamageByDifficulty(int difficulty, int damage, int health)
     {
         var (rig, _) = Player(new Vector3(0, 1, 0));

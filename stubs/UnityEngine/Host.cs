@@ -106,8 +106,6 @@ namespace UnityEngine
                 destroys.Remove(due.Key);
                 if (due.Key) Destroy(due.Key);
             }
-            Input.down = new HashSet<string>();
-            GUI.click = null;
             if (Application.levelToLoad is int level)
             {
                 Clear();

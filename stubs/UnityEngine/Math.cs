@@ -114,7 +114,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(pitch), Wrap(yaw), Wrap(roll));
             }
-            set { this = Euler(value); }
         }
 
         static float Wrap(double radians)

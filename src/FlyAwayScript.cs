@@ -30,11 +30,10 @@ public class FlyAwayScript : MonoBehaviour
             // The object moves toward a world position, while the lift only pitches locally until
             // its x angle reaches 270.
             transform.position = Vector3.MoveTowards(transform.position, endPosition, speedVar * Time.deltaTime);
-            // The Approximately match must land on the angle within float tolerance. A large step
-            // per frame can pass 270 and keep turning.
+            // The step is cut to what is left, so the last step lands on 270 and the lift stops.
             if (Mathf.Approximately(liftObj.transform.localEulerAngles.x, 270) != boo)
             {
-                liftObj.transform.Rotate(speedVar * Time.deltaTime, 0, 0);
+                liftObj.transform.Rotate(Mathf.Min(speedVar * Time.deltaTime, Mathf.Abs(liftObj.transform.localEulerAngles.x - 270)), 0, 0);
             }
         }
     }

@@ -151,25 +151,26 @@ public class PropTests : GameTest
     }
 
     [Fact]
-    public void Job22_FlyAwayLeavesAfterThePlayerEntersTurningItsLift()
+    public void Job22_FlyAwayLeavesAfterThePlayerEntersTurningItsLiftTo270()
     {
         var ship = Trigger("Ship", Vector3.zero, 4);
         var lift = Part("Lift", ship, Vector3.zero);
-        var done = Part("Done Lift", ship, Vector3.zero);
-        done.transform.localEulerAngles = new Vector3(270, 0, 0);
         var script = ship.AddComponent<FlyAwayScript>();
         script.liftObj = lift;
-        script.endPosition = new Vector3(0, 0, 30);
+        script.endPosition = new Vector3(0, 0, 300);
+        script.speedVar = 45;
         ship.active = true;
         Step(10);
         Near(Vector3.zero, ship.transform.position);
         Walker(Vector3.zero);
+        Step(50);
+        Near(new Vector3(0, 0, 45), ship.transform.position, 0.1f);
+        Assert.Equal(45, lift.transform.localEulerAngles.x, 1);
+        Step(300);
+        Assert.Equal(300, ship.transform.position.z);
+        Assert.Equal(270, lift.transform.localEulerAngles.x, 2);
         Step(100);
-        Near(new Vector3(0, 0, 6), ship.transform.position, 0.1f);
-        Assert.Equal(6, lift.transform.localEulerAngles.x, 1);
-        script.liftObj = done;
-        Step(10);
-        Assert.Equal(270, done.transform.localEulerAngles.x, 3);
+        Assert.Equal(270, lift.transform.localEulerAngles.x, 2);
     }
 
     [Fact]

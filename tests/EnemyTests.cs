@@ -82,13 +82,21 @@ public class EnemyTests : GameTest
         Step(60);
         Assert.Equal(3, bot.transform.position.y, 3);
         Assert.Equal(0, Printed("spawned: Shot(Clone)"));
-        eye.transform.position = new Vector3(0, 3, -3);
+        eye.transform.position = new Vector3(3.2f, 3, -6);
         Step(50);
         Assert.Equal(1, Printed("spawned: Shot(Clone)"));
         Assert.Equal(90, bot.transform.eulerAngles.y, 0);
         Assert.True(bot.transform.position.x > 1);
         Assert.Equal(3, bot.transform.position.y, 3);
-        Assert.Equal(270, bot.gunVar.transform.eulerAngles.x, 1);
+        // Circling for 20 s, the gun keeps the aim: pitch 270, yaw that of LookAt plus 270, roll 90.
+        for (int frame = 0; frame < 1000; frame++)
+        {
+            if (frame == 500) eye.transform.position = new Vector3(3.2f, 3, 5.5f);
+            Step();
+            Transform gun = bot.gunVar.transform;
+            float yaw = Quaternion.LookRotation(eye.transform.position - gun.position).eulerAngles.y;
+            Assert.True(Quaternion.Angle(Quaternion.Euler(270, yaw + 270, 90), gun.rotation) < 5, $"{frame}: {gun.eulerAngles}");
+        }
     }
 
     [Fact]

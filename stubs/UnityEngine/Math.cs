@@ -179,7 +179,12 @@ namespace UnityEngine
                 double theta = Math.Acos(dot), sin = Math.Sin(theta);
                 wa = Math.Sin((1 - t) * theta) / sin; wb = Math.Sin(t * theta) / sin;
             }
-            var q = new Quaternion((float)(a.x * wa + b.x * wb), (float)(a.y * wa + b.y * wb), (float)(a.z * wa + b.z * wb), (float)(a.w * wa + b.w * wb));
+            return Normalize(new Quaternion((float)(a.x * wa + b.x * wb), (float)(a.y * wa + b.y * wb), (float)(a.z * wa + b.z * wb), (float)(a.w * wa + b.w * wb)));
+        }
+
+        /// <summary>Scaled back to unit length, so that rotations built step by step do not drift.</summary>
+        static Quaternion Normalize(Quaternion q)
+        {
             float n = (float)Math.Sqrt(Dot(q, q));
             return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
         }
@@ -190,11 +195,11 @@ namespace UnityEngine
             return angle == 0 ? to : Slerp(from, to, Math.Min(1, maxDegreesDelta / angle));
         }
 
-        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+        public static Quaternion operator *(Quaternion a, Quaternion b) => Normalize(new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
             a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z));
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {

@@ -36,8 +36,11 @@ public class TriggerStoryTextScript : MonoBehaviour {
 	
 	
 	public virtual void Awake () {
-		bool doIt = true;
 		timerVar=Time.time;
+	}
+	
+	public virtual void Start () {
+		bool doIt = true;
 		// Quick text plays its sound once at spawn; setting playedSound stops a second play.
 		if(quickTextObj == doIt && playSound == doIt && playedSound == 0){
 			audio.clip=soundFX[soundIndex];

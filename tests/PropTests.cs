@@ -70,6 +70,7 @@ public class PropTests : GameTest
         Assert.True(Shown("The gate opens"));
         Step(60);
         Assert.Equal(1, Printed("spawned: Overlay(Clone)"));
+        Assert.Equal(1, Printed("sound: message sound at Overlay(Clone)"));
         Assert.False(bar);
         Assert.Equal(90, gate.transform.eulerAngles.y, 2);
     }
@@ -95,6 +96,8 @@ public class PropTests : GameTest
         Assert.False(crate);
         Assert.Equal(1, Printed("spawned: Explosion(Clone)"));
         Assert.True(Shown("Crate destroyed"));
+        Step();
+        Assert.Equal(0, Printed("sound: message sound at Overlay(Clone)"));
     }
 
     [Fact]

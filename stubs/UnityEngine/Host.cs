@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -177,14 +176,7 @@ namespace UnityEngine
                         .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == args.Length);
                 messages[key] = method;
             }
-            try
-            {
-                method?.Invoke(b, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-            }
+            method?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args, null);
         }
 
         internal static void RequestDestroy(Object obj, double at)

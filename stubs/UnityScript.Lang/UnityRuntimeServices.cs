@@ -44,15 +44,7 @@ namespace UnityScript.Lang
                 ?? candidates.FirstOrDefault(m => m.GetParameters().Zip(args).All(p => Fits(p.First, p.Second, false)))
                 ?? throw new MissingMethodException(target.GetType().Name, name);
             var converted = method.GetParameters().Zip(args, (p, a) => RuntimeServices.Coerce(a, p.ParameterType)).ToArray();
-            try
-            {
-                return method.Invoke(target, converted);
-            }
-            catch (TargetInvocationException e)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
-            }
+            return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, converted, null);
         }
 
         class ListEnumerator : IEnumerator

@@ -174,7 +174,7 @@ public static class Levels
     {
         var craft = Make("Hovercraft", position, "Hovercraft");
         Box(craft, new Vector3(4, 1, 6));
-        Box(craft, new Vector3(4, 1, 6), 2, true).size = new Vector3(2, 12, 2);
+        Box(craft, new Vector3(4, 1, 6), 1, true).size = new Vector3(2, 12, 2);
         var body = craft.AddComponent<Rigidbody>();
         body.mass = 100;
         body.drag = 2;

@@ -109,7 +109,7 @@ public static class Levels
         o.AddComponent<Renderer>();
         var missile = o.AddComponent<MissileScript>();
         missile.particleObj = o.AddComponent<ParticleEmitter>();
-        missile.missileSpeed = 2;
+        missile.missileSpeed = 30;
         missile.missileLife = 3;
         missile.constantVelocity = true;
         missile.collisionWithEverything = true;

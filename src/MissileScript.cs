@@ -39,9 +39,9 @@ public class MissileScript : MonoBehaviour
     {
         bool isKinematicVar = true;
 
-        // Once missileLife runs out, Explosion is called every frame. Each call spawns another
-        // effect and pushes timeNow forward.
-        if ( Mathf.Abs(timeNow-Time.time) <= missileLife )
+        // Once missileLife runs out, Explosion is called, but only once: an exploded missile
+        // waits for its destroy.
+        if ( Mathf.Abs(timeNow-Time.time) <= missileLife || explosionHappened == 1 )
         {
         }
         else
@@ -53,9 +53,9 @@ public class MissileScript : MonoBehaviour
         {
             if (constantVelocity == isKinematicVar )
             {
-                // With VelocityChange, missileSpeed is added to the velocity each frame, so the
-                // speed keeps growing.
-                rigidbody.AddRelativeForce(0,missileSpeed,0 , ForceMode.VelocityChange);
+                // The velocity is set to missileSpeed along the local y axis, so the speed stays
+                // the same.
+                rigidbody.velocity = transform.up * missileSpeed;
             }
             else
             {   

@@ -205,12 +205,19 @@ public class EnemyTests : GameTest
     {
         var missile = Missile(false, false);
         Step(5);
-        Near(new Vector3(0, 10, 0), missile.rigidbody.velocity);
-        Step(150);
+        Near(new Vector3(0, 30, 0), missile.rigidbody.velocity);
+        Step(50);
+        Near(new Vector3(0, 30, 0), missile.rigidbody.velocity);
+        Step(100);
         Assert.Equal(1, Printed("spawned: Flash(Clone)"));
         Assert.False(missile.renderer.enabled);
         Assert.True(missile.rigidbody.isKinematic);
         Assert.False(missile.particleEmitter.emit);
+        var brief = Missile(false, false);
+        brief.GetComponent<MissileScript>().missileLife = 0.5f;
+        Step(60);
+        Assert.False(brief);
+        Assert.Equal(2, Printed("spawned: Flash(Clone)"));
     }
 
     [Theory]

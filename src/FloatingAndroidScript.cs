@@ -103,6 +103,7 @@ public class FloatingAndroidScript : MonoBehaviour
         {
             Instantiate(explosionObj, transform.position, transform.rotation);
             Destroy(gameObject);
+            enabled = false;
         }
         // The null check keeps the last target when CameraScript.cameraObj is cleared, for example
         // while switching bodies.

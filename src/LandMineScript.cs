@@ -72,6 +72,7 @@ public class LandMineScript : MonoBehaviour
 		{
 			UnityEngine.Object.Instantiate(explosionObj, ((Component)this).transform.position, ((Component)this).transform.rotation);
 			UnityEngine.Object.Destroy(((Component)this).gameObject);
+			((Behaviour)this).enabled = false;
 		}
 		if (playerObj != CameraScript.cameraObj)
 		{

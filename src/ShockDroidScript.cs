@@ -69,11 +69,13 @@ public class ShockDroidScript : MonoBehaviour
 
     public virtual void FixedUpdate()
     {
-        // Destroy is deferred, so the rest of this step still runs after the explosion spawns.
+        // Destroy is deferred, so the droid stops here, and gets no further step.
         if (healthVar <= 0)
         {
             Instantiate(explosionObj, transform.position, transform.rotation);
             Destroy(gameObject);
+            enabled = false;
+            return;
         }
 
         Vector3 directionVar;

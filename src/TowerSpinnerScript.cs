@@ -33,6 +33,7 @@ public class TowerSpinnerScript : MonoBehaviour {
 		if(healthVar<=0){
 			Instantiate(explosionObj,transform.position,transform.rotation);
 			Destroy(this.gameObject);
+			enabled=false;
 		}
 		// Re-reads CameraScript.cameraObj every step so the trigger handlers reach the current
 		// camera's HovercraftControls.

@@ -56,6 +56,8 @@ public class TurretScript : MonoBehaviour {
 		if(healthVar<=0){
 			Instantiate(explosionObj,transform.position,transform.rotation);
 			Destroy(this.gameObject);
+			enabled=false;
+			return;
 		}
 		if(playerObj!=CameraScript.cameraObj){
 			playerObj=CameraScript.cameraObj;

@@ -43,10 +43,19 @@ public class HoverCraneScript : MonoBehaviour
     
     public float hoverLift = 58;
     
+    bool vehicleDown;
+    
     public virtual void  Awake ()
     {
         // The centre of mass moves to a marker so the craft tilts and floats around it.
         rigidbody.centerOfMass = centerOfMassObj.transform.localPosition;
+    }
+    
+    // Presses are kept from the frame they go down in until the next physics step uses them, so
+    // a frame with no step loses none and a frame with several uses each once.
+    public virtual void  Update ()
+    {
+        vehicleDown = vehicleDown || Input.GetButtonDown("Vehicle");
     }
     
     public virtual void  FixedUpdate ()
@@ -127,7 +136,7 @@ public class HoverCraneScript : MonoBehaviour
 			localEulerAngles = cameraObj.transform.localEulerAngles;
 			localEulerAngles.z = z3;
 			cameraObj.transform.localEulerAngles = localEulerAngles;
-            if (Input.GetButtonDown("Vehicle"))
+            if (vehicleDown)
             {
                 // The exit is blocked for 2 seconds after timeVar, the boarding time that the
                 // player's script sets.
@@ -159,6 +168,7 @@ public class HoverCraneScript : MonoBehaviour
                 }
             }
         }
+        vehicleDown = false;
     }
     
     public virtual void  Main ()

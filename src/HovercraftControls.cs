@@ -46,6 +46,8 @@ public class HovercraftControls : MonoBehaviour
 	private float counterProj;
 	public GameObject muzzleOne;
 	public GameObject muzzleTwo;
+	private bool changeTargetDown;
+	private bool vehicleDown;
 
 	public HovercraftControls()
 	{
@@ -59,6 +61,14 @@ public class HovercraftControls : MonoBehaviour
 		cameraComp = ((Component)Camera.main).gameObject.GetComponent("CameraScript");
 		respawnPosition = ((Component)this).transform.position;
 		respawnRotation = ((Component)this).transform.rotation;
+	}
+
+	// Presses are kept from the frame they go down in until the next physics step uses them, so a
+	// frame with no step loses none and a frame with several uses each once.
+	public virtual void Update()
+	{
+		changeTargetDown = changeTargetDown || Input.GetButtonDown("Change Target");
+		vehicleDown = vehicleDown || Input.GetButtonDown("Vehicle");
 	}
 
 	public virtual void FixedUpdate()
@@ -182,12 +192,12 @@ public class HovercraftControls : MonoBehaviour
 				turnAmount = ufoTurn * Input.GetAxis("Horizontal") * Time.deltaTime;
 				((Component)this).transform.Rotate(0, turnAmount, 0);
 			}
-			if (Input.GetButtonDown("Change Target"))
+			if (changeTargetDown)
 			{
 				ReturnTarget();
 			}
 			// Entering or leaving is ignored within 2 seconds of timeVar.
-			if (Input.GetButtonDown("Vehicle") && !(Mathf.Abs(Time.time - timeVar) <= 2))
+			if (vehicleDown && !(Mathf.Abs(Time.time - timeVar) <= 2))
 			{
 				// The pilot exits to the right; if anything lies within 10 units on that side a
 				// message is shown instead.
@@ -249,6 +259,7 @@ public class HovercraftControls : MonoBehaviour
 				((Component)this).transform.Rotate(0, 0, readjustVar * Time.deltaTime);
 			}
 		}
+		changeTargetDown = vehicleDown = false;
 	}
 
 	public virtual void AddTarget(GameObject targetObj)

@@ -16,6 +16,13 @@ public class LandVehicleScript : MonoBehaviour
         rigidbody.centerOfMass = centerOfMassObj.transform.localPosition;
     }
 
+    // Presses are kept from the frame they go down in until the next physics step uses them, so
+    // a frame with no step loses none and a frame with several uses each once.
+    public virtual void Update () 
+    {
+        vehicleDown = vehicleDown || Input.GetButtonDown("Vehicle");
+    }
+
     public virtual void FixedUpdate () 
     {
         bool isKinematicVar = true;
@@ -45,8 +52,7 @@ public class LandVehicleScript : MonoBehaviour
                 rigidbody.isKinematic = false;
             }
 
-            // Torque is only written while the axis is nonzero, so on release the last torque
-            // stays applied.
+            // Torque follows the axis, and goes back to zero when it is released.
             if ( Input.GetAxis("Vertical") != 0 )
             {
                 for ( int l = 0; l < rearWheels.Length; l++ )
@@ -58,14 +64,31 @@ public class LandVehicleScript : MonoBehaviour
                     ((WheelCollider)frontWheels[m].collider).motorTorque = speedVar*Input.GetAxis("Vertical");
                 }
             }
+            else
+            {
+                for ( int l = 0; l < rearWheels.Length; l++ )
+                {
+                    ((WheelCollider)rearWheels[l].collider).motorTorque = 0;
+                }
+                for ( int m = 0; m < frontWheels.Length; m++ )
+                {
+                    ((WheelCollider)frontWheels[m].collider).motorTorque = 0;
+                }
+            }
 
-            // Braking holds 1000 on the rear wheels, and nothing in this method lowers brakeTorque
-            // back to zero.
+            // Braking holds 1000 on the rear wheels while Jump is held, and 0 otherwise.
             if ( Input.GetButton ("Jump") )
             {
                 for ( int n = 0; n < rearWheels.Length; n++ )
                 {
                  ((WheelCollider)rearWheels[n].collider).brakeTorque = 1000;
+                }
+            }
+            else
+            {
+                for ( int n = 0; n < rearWheels.Length; n++ )
+                {
+                    ((WheelCollider)rearWheels[n].collider).brakeTorque = 0;
                 }
             }
 
@@ -79,9 +102,16 @@ public class LandVehicleScript : MonoBehaviour
                 // second when the input is full.
                 transform.Rotate(0,turnAngle*Time.deltaTime*Input.GetAxis("Horizontal"),0);
             }
+            else
+            {
+                for ( int o = 0; o < frontWheels.Length; o++ )
+                {
+                    ((WheelCollider)frontWheels[o].collider).steerAngle = 0;
+                }
+            }
 
             // Leaving is refused within 2 seconds of timeVar.
-            if ( Input.GetButtonDown("Vehicle") && !(Mathf.Abs(Time.time-timeVar) <= 2)  )
+            if ( vehicleDown && !(Mathf.Abs(Time.time-timeVar) <= 2)  )
             {
                 // The exit is blocked by anything within 10 units to the vehicle's right, which is
                 // the drop-off side.
@@ -106,6 +136,7 @@ public class LandVehicleScript : MonoBehaviour
                 }
             }
         } 
+        vehicleDown = false;
     }
 
     public GameObject[] frontWheels;
@@ -126,4 +157,5 @@ public class LandVehicleScript : MonoBehaviour
     private GameObject tempObj;
     private TriggerStoryTextScript tempComp;
     public GameObject centerOfMassObj;
+    private bool vehicleDown;
 }

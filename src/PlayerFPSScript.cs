@@ -41,6 +41,9 @@ public class PlayerFPSScript : MonoBehaviour
     public Texture targetHUD;
     public Vector2 targetOffsetValue;
     public Light lightObj;
+    bool flashlightDown;
+    bool crouchDown;
+    bool vehicleDown;
 
     public virtual void Awake()
     {
@@ -55,6 +58,17 @@ public class PlayerFPSScript : MonoBehaviour
         vehicleTimeVar = UnityEngine.Time.time;
     }
 
+    /// <summary>
+    /// Presses are kept from the frame they go down in until the next physics step uses them, so
+    /// a frame with no step loses none and a frame with several uses each once.
+    /// </summary>
+    public virtual void Update()
+    {
+        flashlightDown = flashlightDown || Input.GetButtonDown("Flashlight");
+        crouchDown = crouchDown || Input.GetButtonDown("Crouch");
+        vehicleDown = vehicleDown || Input.GetButtonDown("Vehicle");
+    }
+
     public virtual void FixedUpdate()
     {
         // Health is read from the camera script, not from healthVar here. At zero or below the
@@ -64,7 +78,7 @@ public class PlayerFPSScript : MonoBehaviour
             UnityEngine.Object.Destroy(gameObject);
         }
 
-        if (Input.GetButtonDown("Flashlight"))
+        if (flashlightDown)
         {
             if (lightObj.enabled)
             {
@@ -82,7 +96,7 @@ public class PlayerFPSScript : MonoBehaviour
 
         // The swap needs more than 0.75 s since spawn. Without this, one press could chain through
         // several instantiated avatars.
-        if ((Input.GetButtonDown("Crouch") && !(0.75f >= UnityEngine.Mathf.Abs((UnityEngine.Time.time - vehicleTimeVar)))))
+        if ((crouchDown && !(0.75f >= UnityEngine.Mathf.Abs((UnityEngine.Time.time - vehicleTimeVar)))))
         {
             // Crouching swaps the whole avatar for the crouchObj prefab instead of resizing this
             // one.
@@ -122,7 +136,7 @@ public class PlayerFPSScript : MonoBehaviour
         object vehicle;
         // Vehicle entry needs more than 2 s since spawn. This keeps the Vehicle press that just
         // spawned this avatar from re-entering at once.
-        if ((Input.GetButtonDown("Vehicle") && !(2 >= UnityEngine.Mathf.Abs((UnityEngine.Time.time - vehicleTimeVar)))))
+        if ((vehicleDown && !(2 >= UnityEngine.Mathf.Abs((UnityEngine.Time.time - vehicleTimeVar)))))
         {
             vehicleEnumerator = UnityRuntimeServices.GetEnumerator(vehicleArray);
             while (vehicleEnumerator.MoveNext())
@@ -141,6 +155,7 @@ public class PlayerFPSScript : MonoBehaviour
                         RuntimeServices.SetProperty(tempComp, "enabledVehicle", 1);
                         RuntimeServices.SetProperty(tempComp, "timeVar", UnityEngine.Time.time);
                         UnityEngine.Object.Destroy(gameObject);
+                        break;
                     }
 
                     if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(vehicle, "tag"), "LandVehicle"))
@@ -155,6 +170,7 @@ public class PlayerFPSScript : MonoBehaviour
                             RuntimeServices.SetProperty(tempComp, "enabledVehicle", 1);
                             RuntimeServices.SetProperty(tempComp, "timeVar", UnityEngine.Time.time);
                             UnityEngine.Object.Destroy(gameObject);
+                            break;
                         }
 
                         else
@@ -173,6 +189,7 @@ public class PlayerFPSScript : MonoBehaviour
                             RuntimeServices.SetProperty(tempComp, "enabledVehicle", 1);
                             RuntimeServices.SetProperty(tempComp, "timeVar", UnityEngine.Time.time);
                             UnityEngine.Object.Destroy(gameObject);
+                            break;
                         }
                     }
                 }
@@ -225,6 +242,7 @@ public class PlayerFPSScript : MonoBehaviour
 
         motor.inputMoveDirection = transform.rotation * movementVar;
         motor.inputJump = Input.GetButton("Jump");
+        flashlightDown = crouchDown = vehicleDown = false;
     }
 
     public virtual void OnTriggerEnter(Collider other)
@@ -237,14 +255,15 @@ public class PlayerFPSScript : MonoBehaviour
     {
         int i = 0;
         object vehicle;
-        // Removing by index while enumerating shifts later items, so i no longer matches them
-        // after a removal.
+        // Each exit removes the one entry that its enter added, and the walk stops there, as the
+        // list has changed.
         for (IEnumerator vehicleEnumerator = UnityRuntimeServices.GetEnumerator(vehicleArray); vehicleEnumerator.MoveNext();)
         {
             vehicle = vehicleEnumerator.Current;
             if (RuntimeServices.EqualityOperator(vehicle, (object)(other.gameObject)))
             {
                 ((System.Collections.CollectionBase)vehicleArray).RemoveAt(i);
+                break;
             }
 
             i++;

@@ -18,6 +18,8 @@ public class PlayerFPSScriptOld : MonoBehaviour
     public UnityScript.Lang.Array vehicleArray = new UnityScript.Lang.Array();
     object cameraComp;
     float jumping;
+    bool vehicleDown;
+    bool jumpDown;
 
     public virtual void Awake()
     {
@@ -39,6 +41,16 @@ public class PlayerFPSScriptOld : MonoBehaviour
         transform.eulerAngles = newRollAngles = rollAngles;
     }
 
+    /// <summary>
+    /// Presses are kept from the frame they go down in until the next physics step uses them, so
+    /// a frame with no step loses none and a frame with several uses each once.
+    /// </summary>
+    public virtual void Update()
+    {
+        vehicleDown = vehicleDown || Input.GetButtonDown("Vehicle");
+        jumpDown = jumpDown || Input.GetButtonDown("Jump");
+    }
+
     public virtual void OnTriggerEnter(Collider other)
     {
         vehicleArray.Add(((object)(other.gameObject)));
@@ -54,6 +66,7 @@ public class PlayerFPSScriptOld : MonoBehaviour
             if (RuntimeServices.EqualityOperator(vehicle, (object)(other.gameObject)))
             {
                 ((System.Collections.CollectionBase)(vehicleArray)).RemoveAt(i);
+                break;
             }
 
             i++;
@@ -78,7 +91,7 @@ public class PlayerFPSScriptOld : MonoBehaviour
         }
 
         CharacterController controller = (CharacterController)GetComponent(typeof(CharacterController));
-        if (Input.GetButtonDown("Vehicle"))
+        if (vehicleDown)
         {
             IEnumerator vehicleEnumerator = UnityRuntimeServices.GetEnumerator(vehicleArray);
             object vehicle, vehicleScript;
@@ -93,6 +106,7 @@ public class PlayerFPSScriptOld : MonoBehaviour
                     RuntimeServices.SetProperty(vehicleScript, "enabledVehicle", 1);
                     RuntimeServices.SetProperty(vehicleScript, "timeVar", UnityEngine.Time.time);
                     UnityEngine.Object.Destroy(gameObject);
+                    break;
                 }
             }
         }
@@ -110,7 +124,7 @@ public class PlayerFPSScriptOld : MonoBehaviour
                 moveVar += (transform.TransformDirection(UnityEngine.Vector3.right) * playerSpeed) * Input.GetAxis("Horizontal");
             }
 
-            if ((Input.GetButtonDown("Jump") && jumping == 0))
+            if ((jumpDown && jumping == 0))
             {
                 jumping = jumpSpeed;
             }
@@ -126,10 +140,12 @@ public class PlayerFPSScriptOld : MonoBehaviour
             }
         }
 
-        // SimpleMove ignores the y component and applies gravity itself, so the jumping value
-        // added here has no vertical effect.
+        // SimpleMove ignores the y component and applies gravity itself, so the jump's lift goes
+        // through Move.
         moveVar.y = (moveVar.y + jumping);
+        controller.Move(new Vector3(0, moveVar.y * Time.deltaTime, 0));
         controller.SimpleMove(moveVar);
         MonoBehaviour.print(moveVar);
+        vehicleDown = jumpDown = false;
     }
 }

@@ -31,11 +31,13 @@ public abstract class GameTest : IDisposable
     protected static bool Shown(string text) => Host.Drawn.Any(c => c.text == text);
     protected static void Step(int frames = 1) => Host.Step(frames);
 
+    /// <summary>Presses in one frame; physics steps use a press in the next.</summary>
     protected static void Press(params string[] buttons)
     {
         Host.Hold(buttons);
         Host.Step();
         Host.Hold();
+        Host.Step();
     }
 
     protected static void Hold(int frames, string axis, float value, params string[] buttons)

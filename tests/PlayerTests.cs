@@ -35,6 +35,7 @@ public class PlayerTests : GameTest
         Assert.InRange(script.cameraObj.transform.localEulerAngles.x, 60, 63);
         Hold(60, "Mouse Y", 1);
         Assert.InRange(script.cameraObj.transform.localEulerAngles.x, 297, 300);
+        Time.fixedDeltaTime = 0.01f;
         Press("Flashlight");
         Assert.False(script.lightObj.enabled);
         Press("Flashlight");
@@ -71,9 +72,10 @@ public class PlayerTests : GameTest
     public void Job08_VehicleBesideTheAvatarTakesTheCamera(string kind)
     {
         var (_, avatar) = Player(new Vector3(0, 1, 0));
-        MonoBehaviour vehicle = kind == "Hovercraft" ? Levels.Hovercraft(prefabs, new Vector3(3, 1.5f, 0))
-            : kind == "Crane" ? Crane(new Vector3(3, 1, 0)) : LandVehicle(new Vector3(3, 1, 0));
-        vehicle.gameObject.active = true;
+        MonoBehaviour Beside(float x) => kind == "Hovercraft" ? Levels.Hovercraft(prefabs, new Vector3(x, 1.5f, 0))
+            : kind == "Crane" ? Crane(new Vector3(x, 1, 0)) : LandVehicle(new Vector3(x, 1, 0));
+        MonoBehaviour vehicle = Beside(3), other = Beside(-3);
+        vehicle.gameObject.active = other.gameObject.active = true;
         Step(50);
         Press("Vehicle");
         Assert.True(avatar);
@@ -82,6 +84,25 @@ public class PlayerTests : GameTest
         Assert.False(avatar);
         Assert.Same(Get<GameObject>(vehicle, "cameraObj"), CameraScript.cameraObj);
         Assert.Equal(1, Get<int>(vehicle, "enabledVehicle"));
+        Assert.Equal(0, Get<int>(other, "enabledVehicle"));
+    }
+
+    [Fact]
+    public void LeavingOneOfAVehiclesTwoTriggersKeepsItBoardable()
+    {
+        var (_, avatar) = Player(new Vector3(-2, 1, 20));
+        var car = LandVehicle(new Vector3(3, 1, 0));
+        Levels.Box(car.gameObject, car.transform.localScale, 5, true);
+        car.gameObject.active = true;
+        Levels.Box(Make("Sign", new Vector3(-1.5f, 1, 0)), Vector3.one * 3, 1, true).gameObject.active = true;
+        Step(110);
+        foreach (var at in new[] { new Vector3(-2, 1, 8), new Vector3(-2, 1, 0), new Vector3(0, 1, 0), new Vector3(-2, 1, 0) })
+        {
+            avatar.transform.position = at;
+            Step();
+        }
+        Press("Vehicle");
+        Assert.Equal(1, car.enabledVehicle);
     }
 
     [Fact]
@@ -109,7 +130,7 @@ public class PlayerTests : GameTest
         var script = old.AddComponent<PlayerFPSScriptOld>();
         script.playerSpeed = 5;
         script.turnSpeed = 3;
-        script.jumpSpeed = 10;
+        script.jumpSpeed = 30;
         script.cameraObj = Part("Camera", old, new Vector3(0, 0.8f, 0));
         var craft = Levels.Hovercraft(prefabs, new Vector3(0, 1.5f, 30));
         craft.gameObject.active = true;
@@ -121,14 +142,17 @@ public class PlayerTests : GameTest
         Assert.Equal(15, old.transform.position.z, 1);
         Hold(1, "Mouse X", 10);
         Assert.Equal(30, old.transform.eulerAngles.y, 1);
+        float y = old.transform.position.y;
         Press("Jump");
-        Assert.Equal(10, Get<float>(script, "jumping"));
+        Assert.Equal(30, Get<float>(script, "jumping"));
+        Assert.True(old.transform.position.y > y + 0.3f);
         Step();
-        Assert.Equal(9, Get<float>(script, "jumping"), 3);
+        Assert.Equal(27, Get<float>(script, "jumping"), 3);
         Step(30);
         old.transform.position = new Vector3(0, 1, 28);
         old.transform.rotation = Quaternion.identity;
         Step();
+        Time.fixedDeltaTime = 0.04f;
         Press("Vehicle");
         Assert.False(old);
         Assert.Same(craft.cameraObj, CameraScript.cameraObj);

@@ -34,6 +34,7 @@ public class VehicleTests : GameTest
         Assert.True(t.position.x > x + 1);
         Hold(50, "Horizontal", 1);
         Assert.Equal(60, t.eulerAngles.y, 0);
+        Time.fixedDeltaTime = 0.04f;
         Press("Vehicle");
         Assert.Equal(1, Printed("spawned: Player(Clone)"));
         Assert.Equal(0, Get<int>(craft, "enabledVehicle"));
@@ -132,17 +133,21 @@ public class VehicleTests : GameTest
         Assert.Equal(1000, rear.brakeTorque);
         Assert.Equal(0, rear.motorTorque);
         Press("Vehicle");
-        rear.brakeTorque = 0;
         Hold(1, "Vertical", 1);
         Assert.False(car.rigidbody.isKinematic);
+        Assert.Equal(0, rear.brakeTorque);
         Assert.Equal(100, front.motorTorque);
         Assert.Equal(100, rear.motorTorque);
         Hold(1, "Vertical", 0, "Jump");
         Assert.Equal(1000, rear.brakeTorque);
+        Assert.Equal(0, rear.motorTorque);
         Hold(50, "Horizontal", 1);
+        Assert.Equal(0, rear.brakeTorque);
         Assert.Equal(30, front.steerAngle);
         Assert.Equal(30, car.transform.eulerAngles.y, 1);
         Step(110);
+        Assert.Equal(0, front.steerAngle);
+        Time.fixedDeltaTime = 0.04f;
         Press("Vehicle");
         Assert.Equal(1, Printed("spawned: Player(Clone)"));
         Assert.Equal(0, car.enabledVehicle);
@@ -181,6 +186,7 @@ public class VehicleTests : GameTest
         Hold(30, "Mouse X", 1);
         Assert.InRange(crane.cameraObj.transform.localEulerAngles.y, 65, 80);
         Step(110);
+        Time.fixedDeltaTime = 0.04f;
         Press("Vehicle");
         Assert.Equal(1, Printed("spawned: Player(Clone)"));
         Assert.Equal(0, crane.enabledVehicle);

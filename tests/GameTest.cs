@@ -126,6 +126,10 @@ public abstract class GameTest : IDisposable
         return wheel;
     }
 
+    /// <summary>A hovercraft, land vehicle or crane, by its tag, at x on the ground.</summary>
+    protected MonoBehaviour VehicleOfKind(string kind, float x) => kind == "Hovercraft" ? Levels.Hovercraft(prefabs, new Vector3(x, 1.5f, 0))
+        : kind == "Crane" ? Crane(new Vector3(x, 1, 0)) : LandVehicle(new Vector3(x, 1, 0));
+
     protected HoverCraneScript Crane(Vector3 at)
     {
         var crane = Vehicle("Crane", at, "Crane");

@@ -72,9 +72,7 @@ public class PlayerTests : GameTest
     public void Job08_VehicleBesideTheAvatarTakesTheCamera(string kind)
     {
         var (_, avatar) = Player(new Vector3(0, 1, 0));
-        MonoBehaviour Beside(float x) => kind == "Hovercraft" ? Levels.Hovercraft(prefabs, new Vector3(x, 1.5f, 0))
-            : kind == "Crane" ? Crane(new Vector3(x, 1, 0)) : LandVehicle(new Vector3(x, 1, 0));
-        MonoBehaviour vehicle = Beside(3), other = Beside(-3);
+        MonoBehaviour vehicle = VehicleOfKind(kind, 3), other = VehicleOfKind(kind, -3);
         vehicle.gameObject.active = other.gameObject.active = true;
         Step(50);
         Press("Vehicle");

@@ -59,8 +59,7 @@ public class VehicleTests : GameTest
     public void VehicleExitIsBlockedBySomethingOnTheRight(string kind)
     {
         Player(new Vector3(0, 1, 0));
-        MonoBehaviour vehicle = kind == "Hovercraft" ? Levels.Hovercraft(prefabs, new Vector3(3, 1.5f, 0))
-            : kind == "Crane" ? Crane(new Vector3(3, 1, 0)) : LandVehicle(new Vector3(3, 1, 0));
+        MonoBehaviour vehicle = VehicleOfKind(kind, 3);
         vehicle.gameObject.active = true;
         var wall = Make("Wall", new Vector3(9, 1, 0));
         Levels.Box(wall, new Vector3(1, 40, 20));

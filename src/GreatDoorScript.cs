@@ -70,9 +70,8 @@ public class GreatDoorScript : MonoBehaviour
         }
         if (enabledVar == 1)
         {
-            // RotateTowards on raw Euler angles keeps turning the gate toward worldRotateTo at
-            // speedVar radians per second.
-            transform.eulerAngles = Vector3.RotateTowards(transform.eulerAngles, worldRotateTo, speedVar * Time.deltaTime, speedVar * Time.deltaTime);
+            // Keeps turning the gate toward the rotation worldRotateTo at speedVar degrees per second.
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(worldRotateTo), speedVar * Time.deltaTime);
         }
     }
     

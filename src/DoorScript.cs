@@ -52,9 +52,9 @@ public class DoorScript : MonoBehaviour
         }
         if (stateOfDoor == "Opening")
         {
-            // Euler angles are treated as a plain vector, so angles that wrap past 360 may
-            // approach doorOpen the long way round.
-            transform.eulerAngles = Vector3.RotateTowards(transform.eulerAngles, doorOpen, speedVar * Time.deltaTime, speedVar * Time.deltaTime);
+            // The door turns toward the rotation doorOpen by the short way, at speedVar degrees per
+            // second.
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(doorOpen), speedVar * Time.deltaTime);
             // Only the y angle is checked, so doorOpen.x and z must match the values the rotation
             // settles on.
             if (Mathf.Approximately(transform.eulerAngles.y, doorOpen.y))

@@ -29,7 +29,6 @@ namespace UnityEngine
             float m = v.magnitude;
             return m > 1e-5f ? v / m : zero;
         }
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
@@ -40,24 +39,6 @@ namespace UnityEngine
             float distance = delta.magnitude;
             if (distance <= maxDistanceDelta || distance == 0) return target;
             return current + delta / distance * maxDistanceDelta;
-        }
-
-        /// <summary>Turns current toward target by at most maxRadiansDelta and changes its length by
-        /// at most maxMagnitudeDelta.</summary>
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float currentLength = current.magnitude, targetLength = target.magnitude;
-            if (currentLength < 1e-5f || targetLength < 1e-5f) return MoveTowards(current, target, maxMagnitudeDelta);
-            Vector3 from = current / currentLength, to = target / targetLength;
-            float angle = (float)Math.Acos(Mathf.Clamp(Dot(from, to), -1, 1));
-            Vector3 direction = to;
-            if (angle > maxRadiansDelta)
-            {
-                Vector3 axis = Cross(from, to);
-                if (axis.magnitude < 1e-6f) axis = Cross(from, Math.Abs(from.x) < 0.9f ? right : up);
-                direction = Quaternion.AngleAxis(maxRadiansDelta * Mathf.Rad2Deg, axis) * from;
-            }
-            return direction * Mathf.MoveTowards(currentLength, targetLength, maxMagnitudeDelta);
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);

@@ -38,14 +38,14 @@ public class DoorScript : MonoBehaviour
         {
             int var = 0;
             
-            for (int keyIndex = 0, keyCount = ((System.Array) destroyedObj).Length; keyIndex < keyCount; keyIndex++)
+            for (int keyIndex = 0, keyCount = destroyedObj.Length; keyIndex < keyCount; keyIndex++)
             {
                 GameObject keyObj = destroyedObj[keyIndex];
                 
                 if (keyObj == null)
                     var = var + 1;
             }
-            if (var == Extensions.get_length(((System.Array) destroyedObj)))
+            if (var == destroyedObj.Length)
             {
                 allKeysFound = true;
             }

@@ -27,7 +27,7 @@ public class GreatDoorScript : MonoBehaviour
         
         // A target counts as gone once it is destroyed. An empty array opens the gate on the first
         // frame.
-        for (int destroyedIndex = 0, destroyedCount = ((System.Array) destroyedObj).Length; destroyedIndex < destroyedCount; destroyedIndex++)
+        for (int destroyedIndex = 0, destroyedCount = destroyedObj.Length; destroyedIndex < destroyedCount; destroyedIndex++)
         {
             GameObject destroyedItem = destroyedObj[destroyedIndex];
             
@@ -37,7 +37,7 @@ public class GreatDoorScript : MonoBehaviour
             }
         }
         
-        if (x == Extensions.get_length(((System.Array) destroyedObj))
+        if (x == destroyedObj.Length
             && enabledVar == 0)
         {
             // enabledVar set to 1 makes the message and the clean-up happen only once.
@@ -57,7 +57,7 @@ public class GreatDoorScript : MonoBehaviour
             RuntimeServices.SetProperty(tempComp, "textMessageTime", 6);
             RuntimeServices.SetProperty(tempComp, "textMessageHowManyTimes", 1);
             RuntimeServices.SetProperty(tempComp, "playSound", true);
-            for (int destroyIndex = 0, destroyCount = ((System.Array) destroyTheseObj).Length; destroyIndex < destroyCount; destroyIndex++)
+            for (int destroyIndex = 0, destroyCount = destroyTheseObj.Length; destroyIndex < destroyCount; destroyIndex++)
             {
                 GameObject destroyItem = destroyTheseObj[destroyIndex];
                 

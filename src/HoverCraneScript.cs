@@ -150,7 +150,7 @@ public class HoverCraneScript : MonoBehaviour
                         tempObj = Instantiate(playerFPS, playerDropOff.transform.position, playerDropOff.transform.rotation);
                         // The spawned player is reset to its yaw only, so it stands upright. The
                         // change is written back through the late-bound transform.
-                        Vector3 dropOffAngles = new Vector3(0, (float) RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(tempObj, "transform"), "eulerAngles"), "y")), 0);
+                        Vector3 dropOffAngles = new Vector3(0, RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(tempObj, "transform"), "eulerAngles"), "y")), 0);
                         object dropOffTransform = UnityRuntimeServices.GetProperty(tempObj, "transform");
                         RuntimeServices.SetProperty(dropOffTransform, "eulerAngles", dropOffAngles);
                         UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[] { new UnityRuntimeServices.MemberValueTypeChange(tempObj, "transform", dropOffTransform)});

@@ -58,9 +58,9 @@ public class HovercraftControls : MonoBehaviour
 	}
 	public virtual void Awake()
 	{
-		cameraComp = ((Component)Camera.main).gameObject.GetComponent("CameraScript");
-		respawnPosition = ((Component)this).transform.position;
-		respawnRotation = ((Component)this).transform.rotation;
+		cameraComp = Camera.main.gameObject.GetComponent("CameraScript");
+		respawnPosition = transform.position;
+		respawnRotation = transform.rotation;
 	}
 
 	// Presses are kept from the frame they go down in until the next physics step uses them, so a
@@ -91,11 +91,11 @@ public class HovercraftControls : MonoBehaviour
 			Vector3 droppedPosition = droppedTransform.position;
 			// Puts the pilot 3.5 units above the terrain under the hull, so it is not spawned
 			// inside the ground.
-			droppedPosition.y = Terrain.activeTerrain.SampleHeight(((Component)this).transform.position) + 3.5f;
+			droppedPosition.y = Terrain.activeTerrain.SampleHeight(transform.position) + 3.5f;
 			droppedTransform.position = droppedPosition;
-			UnityEngine.Object.Instantiate(explosionObj, ((Component)this).transform.position, ((Component)this).transform.rotation);
-			((Component)this).transform.position = respawnPosition;
-			((Component)this).transform.rotation = respawnRotation;
+			UnityEngine.Object.Instantiate(explosionObj, transform.position, transform.rotation);
+			transform.position = respawnPosition;
+			transform.rotation = respawnRotation;
 			healthVar = 1000;
 			tempObj = UnityEngine.Object.Instantiate(overlayObj, playerDropOff.transform.position, playerDropOff.transform.rotation);
 			tempComp = ((GameObject)tempObj).GetComponent("TriggerStoryTextScript");
@@ -104,7 +104,7 @@ public class HovercraftControls : MonoBehaviour
 			RuntimeServices.SetProperty(tempComp, "textMessagePosition", new Vector2(0, 0));
 			RuntimeServices.SetProperty(tempComp, "textMessageSize", new Vector2(Camera.main.pixelWidth, 30));
 			RuntimeServices.SetProperty(tempComp, "textMessageTime", 3);
-			((Component)this).rigidbody.velocity = Vector3.zero;
+			rigidbody.velocity = Vector3.zero;
 		}
 		// enabledVehicle is 1 only while piloted; the default 0 means unpiloted, so the craft
 		// idles until something sets it to 1.
@@ -112,54 +112,54 @@ public class HovercraftControls : MonoBehaviour
 		{
 			// Lift is applied only while the ground is within ufoLength below; all angular
 			// velocity is cleared so the hull does not spin while hovering.
-			if (Physics.Raycast(((Component)this).transform.position, new Vector3(0, -1, 0), out hitInfo, ufoLength, layerMask))
+			if (Physics.Raycast(transform.position, new Vector3(0, -1, 0), out hitInfo, ufoLength, layerMask))
 			{
-				((Component)this).rigidbody.AddForce(new Vector3(0, ufoLift, 0));
-				Vector3 spin = ((Component)this).rigidbody.angularVelocity;
+				rigidbody.AddForce(new Vector3(0, ufoLift, 0));
+				Vector3 spin = rigidbody.angularVelocity;
 				spin.x = 0;
-				((Component)this).rigidbody.angularVelocity = spin;
-				spin = ((Component)this).rigidbody.angularVelocity;
+				rigidbody.angularVelocity = spin;
+				spin = rigidbody.angularVelocity;
 				spin.y = 0;
-				((Component)this).rigidbody.angularVelocity = spin;
-				spin = ((Component)this).rigidbody.angularVelocity;
+				rigidbody.angularVelocity = spin;
+				spin = rigidbody.angularVelocity;
 				spin.z = 0;
-				((Component)this).rigidbody.angularVelocity = spin;
+				rigidbody.angularVelocity = spin;
 			}
 			// Euler x reads 0..360, so values below 50 are a nose-down tilt and values above 310 a
 			// nose-up tilt; each is eased back toward level by readjustVar degrees per second.
-			if (!(((Component)this).transform.eulerAngles.x >= 50))
+			if (!(transform.eulerAngles.x >= 50))
 			{
-				((Component)this).transform.Rotate(-readjustVar * Time.deltaTime, 0, 0);
+				transform.Rotate(-readjustVar * Time.deltaTime, 0, 0);
 			}
-			if (!(((Component)this).transform.eulerAngles.x <= 310))
+			if (!(transform.eulerAngles.x <= 310))
 			{
-				((Component)this).transform.Rotate(readjustVar * Time.deltaTime, 0, 0);
+				transform.Rotate(readjustVar * Time.deltaTime, 0, 0);
 			}
 			// Roll in 0..179 is eased one way and roll above 180 the other, pushing z toward the
 			// 179..180 band.
-			if (!(((Component)this).transform.eulerAngles.z >= 179))
+			if (!(transform.eulerAngles.z >= 179))
 			{
-				((Component)this).transform.Rotate(0, 0, -readjustVar * Time.deltaTime);
+				transform.Rotate(0, 0, -readjustVar * Time.deltaTime);
 			}
-			if (!(((Component)this).transform.eulerAngles.z <= 180))
+			if (!(transform.eulerAngles.z <= 180))
 			{
-				((Component)this).transform.Rotate(0, 0, readjustVar * Time.deltaTime);
+				transform.Rotate(0, 0, readjustVar * Time.deltaTime);
 			}
 			// Any drive or strafe input cuts drag to a tenth so the craft can accelerate; with no
 			// input full drag brings it to a halt.
 			if (Input.GetAxis("Vertical") != 0)
 			{
-				((Component)this).rigidbody.drag = ufoDrag / 10;
-				((Component)this).rigidbody.AddForce(((Component)this).transform.TransformDirection(0, 0, ufoSpeed * Input.GetAxis("Vertical")));
+				rigidbody.drag = ufoDrag / 10;
+				rigidbody.AddForce(transform.TransformDirection(0, 0, ufoSpeed * Input.GetAxis("Vertical")));
 			}
 			if (Input.GetAxis("Vertical") == 0 && Input.GetAxis("Strafe") == 0)
 			{
-				((Component)this).rigidbody.drag = ufoDrag;
+				rigidbody.drag = ufoDrag;
 			}
 			if (Input.GetAxis("Strafe") != 0)
 			{
-				((Component)this).rigidbody.drag = ufoDrag / 10;
-				((Component)this).rigidbody.AddForce(((Component)this).transform.TransformDirection(ufoSpeed * Input.GetAxis("Strafe"), 0, 0));
+				rigidbody.drag = ufoDrag / 10;
+				rigidbody.AddForce(transform.TransformDirection(ufoSpeed * Input.GetAxis("Strafe"), 0, 0));
 			}
 			if (Input.GetAxis("Mouse X") != 0)
 			{
@@ -190,7 +190,7 @@ public class HovercraftControls : MonoBehaviour
 			if (Input.GetAxis("Horizontal") != 0)
 			{
 				turnAmount = ufoTurn * Input.GetAxis("Horizontal") * Time.deltaTime;
-				((Component)this).transform.Rotate(0, turnAmount, 0);
+				transform.Rotate(0, turnAmount, 0);
 			}
 			if (changeTargetDown)
 			{
@@ -201,7 +201,7 @@ public class HovercraftControls : MonoBehaviour
 			{
 				// The pilot exits to the right; if anything lies within 10 units on that side a
 				// message is shown instead.
-				if (!Physics.Raycast(((Component)this).transform.position, ((Component)this).transform.TransformDirection(Vector3.right), 10))
+				if (!Physics.Raycast(transform.position, transform.TransformDirection(Vector3.right), 10))
 				{
 					enabledVehicle = 0;
 					tempObj = UnityEngine.Object.Instantiate(playerFPS, playerDropOff.transform.position, playerDropOff.transform.rotation);
@@ -210,7 +210,7 @@ public class HovercraftControls : MonoBehaviour
 				}
 				else
 				{
-					tempObj = UnityEngine.Object.Instantiate(overlayObj, ((Component)this).transform.position, ((Component)this).transform.rotation);
+					tempObj = UnityEngine.Object.Instantiate(overlayObj, transform.position, transform.rotation);
 					tempComp = ((GameObject)tempObj).GetComponent("TriggerStoryTextScript");
 					RuntimeServices.SetProperty(tempComp, "quickTextObj", true);
 					RuntimeServices.SetSlice(tempComp, "textMessageText", new object[] {0, "Can't Leave Vehicle, Something is in the way!"});
@@ -229,34 +229,34 @@ public class HovercraftControls : MonoBehaviour
 		}
 		if (enabledVehicle == 0)
 		{
-			if (Physics.Raycast(((Component)this).transform.position, new Vector3(0, -1, 0), out hitInfo, ufoLength, layerMask))
+			if (Physics.Raycast(transform.position, new Vector3(0, -1, 0), out hitInfo, ufoLength, layerMask))
 			{
-				((Component)this).rigidbody.AddForce(new Vector3(0, ufoLift * 0.6f, 0));
-				Vector3 idleSpin = ((Component)this).rigidbody.angularVelocity;
+				rigidbody.AddForce(new Vector3(0, ufoLift * 0.6f, 0));
+				Vector3 idleSpin = rigidbody.angularVelocity;
 				idleSpin.x = 0;
-				((Component)this).rigidbody.angularVelocity = idleSpin;
-				idleSpin = ((Component)this).rigidbody.angularVelocity;
+				rigidbody.angularVelocity = idleSpin;
+				idleSpin = rigidbody.angularVelocity;
 				idleSpin.y = 0;
-				((Component)this).rigidbody.angularVelocity = idleSpin;
-				idleSpin = ((Component)this).rigidbody.angularVelocity;
+				rigidbody.angularVelocity = idleSpin;
+				idleSpin = rigidbody.angularVelocity;
 				idleSpin.z = 0;
-				((Component)this).rigidbody.angularVelocity = idleSpin;
+				rigidbody.angularVelocity = idleSpin;
 			}
-			if (!(((Component)this).transform.eulerAngles.x >= 50))
+			if (!(transform.eulerAngles.x >= 50))
 			{
-				((Component)this).transform.Rotate(-readjustVar * Time.deltaTime, 0, 0);
+				transform.Rotate(-readjustVar * Time.deltaTime, 0, 0);
 			}
-			if (!(((Component)this).transform.eulerAngles.x <= 310))
+			if (!(transform.eulerAngles.x <= 310))
 			{
-				((Component)this).transform.Rotate(readjustVar * Time.deltaTime, 0, 0);
+				transform.Rotate(readjustVar * Time.deltaTime, 0, 0);
 			}
-			if (!(((Component)this).transform.eulerAngles.z >= 179))
+			if (!(transform.eulerAngles.z >= 179))
 			{
-				((Component)this).transform.Rotate(0, 0, -readjustVar * Time.deltaTime);
+				transform.Rotate(0, 0, -readjustVar * Time.deltaTime);
 			}
-			if (!(((Component)this).transform.eulerAngles.z <= 180))
+			if (!(transform.eulerAngles.z <= 180))
 			{
-				((Component)this).transform.Rotate(0, 0, readjustVar * Time.deltaTime);
+				transform.Rotate(0, 0, readjustVar * Time.deltaTime);
 			}
 		}
 		changeTargetDown = vehicleDown = false;
@@ -275,13 +275,13 @@ public class HovercraftControls : MonoBehaviour
 		int index = 0;
 		IEnumerator enumerator;
 		object target;
-		enumerator = ((IEnumerable) targetListArray).GetEnumerator();
+		enumerator = targetListArray.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			target = enumerator.Current;
 			if (RuntimeServices.EqualityOperator(target, targetObj))
 			{
-				((CollectionBase)targetListArray).RemoveAt(index);
+				targetListArray.RemoveAt(index);
 				break;
 			}
 			index = checked(index + 1);
@@ -294,8 +294,8 @@ public class HovercraftControls : MonoBehaviour
 		// negative health is shown as 0.
 		if (enabledVehicle == 1 && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(cameraComp, "stateOfProgram"), "Play"))
 		{
-			GUI.Label(new Rect(0, ((Component)this).camera.pixelHeight - 132, 66, 66), healthHUD);
-			GUI.Label(new Rect(64, ((Component)this).camera.pixelHeight - 119, 300, 75), Mathf.Max(0, healthVar).ToString(), guiStyleVar);
+			GUI.Label(new Rect(0, camera.pixelHeight - 132, 66, 66), healthHUD);
+			GUI.Label(new Rect(64, camera.pixelHeight - 119, 300, 75), Mathf.Max(0, healthVar).ToString(), guiStyleVar);
 		}
 	}
 
@@ -327,7 +327,7 @@ public class HovercraftControls : MonoBehaviour
 		if (number < 0)
 		{
 			healthVar = checked(healthVar + number);
-			GameObject overlay = (GameObject)UnityEngine.Object.Instantiate(overlayObj, ((Component)this).transform.position, ((Component)this).transform.rotation);
+			GameObject overlay = (GameObject)UnityEngine.Object.Instantiate(overlayObj, transform.position, transform.rotation);
 			object overlayText = overlay.GetComponent("TriggerStoryTextScript");
 			RuntimeServices.SetProperty(overlayText, "isDamageObjVar", true);
 			RuntimeServices.SetProperty(overlayText, "overlayIconIndex", 1);
@@ -350,7 +350,7 @@ public class HovercraftControls : MonoBehaviour
 		IEnumerator enumerator;
 		GameObject target;
 		Vector3 screenPoint;
-		enumerator = ((IEnumerable) targetListArray).GetEnumerator();
+		enumerator = targetListArray.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			target = (GameObject)enumerator.Current;
@@ -359,7 +359,7 @@ public class HovercraftControls : MonoBehaviour
 			{
 				if (missileTarget != null)
 				{
-					if (!(Vector3.Distance(target.transform.position, ((Component)this).transform.position) >= Vector3.Distance(missileTarget.transform.position, ((Component)this).transform.position)))
+					if (!(Vector3.Distance(target.transform.position, transform.position) >= Vector3.Distance(missileTarget.transform.position, transform.position)))
 					{
 						missileTarget = target;
 					}

@@ -24,7 +24,7 @@ public class KeyPickupScript : MonoBehaviour
 	{
 		if (enabledVar == 1)
 		{
-			UnityEngine.Object.Destroy(((Component)this).gameObject, secondsToDisplay);
+			UnityEngine.Object.Destroy(gameObject, secondsToDisplay);
 		}
 	}
 
@@ -39,12 +39,12 @@ public class KeyPickupScript : MonoBehaviour
 	public virtual void OnTriggerEnter(Collider other)
 	{
 		// enabledVar guards against a second pickup while the hidden object still exists.
-		if (((Component)other).tag == "Player" && enabledVar == 0)
+		if (other.tag == "Player" && enabledVar == 0)
 		{
 			enabledVar = 1;
-			((Component)this).gameObject.renderer.enabled = false;
-			((Component)this).audio.clip = soundFX;
-			((Component)this).audio.Play();
+			gameObject.renderer.enabled = false;
+			audio.clip = soundFX;
+			audio.Play();
 		}
 	}
 

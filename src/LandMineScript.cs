@@ -31,16 +31,16 @@ public class LandMineScript : MonoBehaviour
 
 	public virtual void OnTriggerEnter(Collider other)
 	{
-		if (((Component)other).gameObject.tag == "MainCamera")
+		if (other.gameObject.tag == "MainCamera")
 		{
 			enabledVar = "Attack";
-			((Component)this).audio.Play();
+			audio.Play();
 		}
 	}
 
 	public virtual void OnTriggerExit(Collider other)
 	{
-		if (((Component)other).gameObject.tag == "MainCamera")
+		if (other.gameObject.tag == "MainCamera")
 		{
 			enabledVar = "Idle";
 		}
@@ -52,8 +52,8 @@ public class LandMineScript : MonoBehaviour
 		// health.
 		if (colInfo.gameObject.tag == "Player" || colInfo.gameObject.tag == "Hovercraft")
 		{
-			UnityEngine.Object.Instantiate(explosionObj, ((Component)this).transform.position, ((Component)this).transform.rotation);
-			UnityEngine.Object.Destroy(((Component)this).gameObject);
+			UnityEngine.Object.Instantiate(explosionObj, transform.position, transform.rotation);
+			UnityEngine.Object.Destroy(gameObject);
 		}
 		if (colInfo.gameObject.tag == "PlayerBullet")
 		{
@@ -70,9 +70,9 @@ public class LandMineScript : MonoBehaviour
 		// Destroy takes effect after this frame, so the chase force below is still applied once.
 		if (healthVar <= 0)
 		{
-			UnityEngine.Object.Instantiate(explosionObj, ((Component)this).transform.position, ((Component)this).transform.rotation);
-			UnityEngine.Object.Destroy(((Component)this).gameObject);
-			((Behaviour)this).enabled = false;
+			UnityEngine.Object.Instantiate(explosionObj, transform.position, transform.rotation);
+			UnityEngine.Object.Destroy(gameObject);
+			enabled = false;
 		}
 		if (playerObj != CameraScript.cameraObj)
 		{
@@ -81,10 +81,10 @@ public class LandMineScript : MonoBehaviour
 		if (RuntimeServices.EqualityOperator(enabledVar, "Attack") && playerObj != null)
 		{
 			Vector3 heading;
-			heading = playerObj.transform.position - ((Component)this).transform.position;
+			heading = playerObj.transform.position - transform.position;
 			// Normalised so the pull is speedVar regardless of distance.
 			heading = Vector3.Normalize(heading);
-			((Component)this).rigidbody.AddForce(heading * speedVar);
+			rigidbody.AddForce(heading * speedVar);
 		}
 	}
 

@@ -248,7 +248,7 @@ public class PlayerFPSScript : MonoBehaviour
     public virtual void OnTriggerEnter(Collider other)
     {
         // Every trigger entered is added, vehicle or not. The tag test happens only when boarding.
-        vehicleArray.Add(((object)(other.gameObject)));
+        vehicleArray.Add(other.gameObject);
     }
 
     public virtual void OnTriggerExit(Collider other)
@@ -260,9 +260,9 @@ public class PlayerFPSScript : MonoBehaviour
         for (IEnumerator vehicleEnumerator = UnityRuntimeServices.GetEnumerator(vehicleArray); vehicleEnumerator.MoveNext();)
         {
             vehicle = vehicleEnumerator.Current;
-            if (RuntimeServices.EqualityOperator(vehicle, (object)(other.gameObject)))
+            if (RuntimeServices.EqualityOperator(vehicle, other.gameObject))
             {
-                ((System.Collections.CollectionBase)vehicleArray).RemoveAt(i);
+                vehicleArray.RemoveAt(i);
                 break;
             }
 
@@ -276,22 +276,22 @@ public class PlayerFPSScript : MonoBehaviour
     /// </summary>
     public virtual void OnCollisionEnter(Collision colInfo)
     {
-        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty((object)colInfo.gameObject, "tag"), "TurretBullet"))
+        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(colInfo.gameObject, "tag"), "TurretBullet"))
         {
             UnityRuntimeServices.Invoke(cameraComp, "ChangeHealth", (new object[] { -5 }), typeof(MonoBehaviour));
         }
 
-        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty((object)colInfo.gameObject, "tag"), "Missile"))
+        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(colInfo.gameObject, "tag"), "Missile"))
         {
             UnityRuntimeServices.Invoke(cameraComp, "ChangeHealth", (new object[] { -50 }), typeof(MonoBehaviour));
         }
 
-        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty((object)colInfo.gameObject, "tag"), "AndroidBullet"))
+        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(colInfo.gameObject, "tag"), "AndroidBullet"))
         {
             UnityRuntimeServices.Invoke(cameraComp, "ChangeHealth", (new object[] { -5 }), typeof(MonoBehaviour));
         }
 
-        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty((object)colInfo.gameObject, "tag"), "Landmine"))
+        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(colInfo.gameObject, "tag"), "Landmine"))
         {
             UnityRuntimeServices.Invoke(cameraComp, "ChangeHealth", (new object[] { -10 }), typeof(MonoBehaviour));
         }

@@ -53,7 +53,7 @@ public class PlayerFPSScriptOld : MonoBehaviour
 
     public virtual void OnTriggerEnter(Collider other)
     {
-        vehicleArray.Add(((object)(other.gameObject)));
+        vehicleArray.Add(other.gameObject);
     }
 
     public virtual void OnTriggerExit(Collider other)
@@ -63,9 +63,9 @@ public class PlayerFPSScriptOld : MonoBehaviour
         for (IEnumerator vehicleEnumerator = UnityRuntimeServices.GetEnumerator(vehicleArray); vehicleEnumerator.MoveNext();)
         {
             vehicle = vehicleEnumerator.Current;
-            if (RuntimeServices.EqualityOperator(vehicle, (object)(other.gameObject)))
+            if (RuntimeServices.EqualityOperator(vehicle, other.gameObject))
             {
-                ((System.Collections.CollectionBase)(vehicleArray)).RemoveAt(i);
+                vehicleArray.RemoveAt(i);
                 break;
             }
 

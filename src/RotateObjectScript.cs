@@ -15,7 +15,7 @@ public class RotateObjectScript : MonoBehaviour
         GameObject rotatedObject;
         int i = 0;
         GameObject[] objects = objectsVar;
-        for (var objectCount = ((System.Array)(objects)).Length; i < objectCount; i++)
+        for (var objectCount = objects.Length; i < objectCount; i++)
         {
             rotatedObject = objects[i];
             // A null entry in objectsVar throws here and stops the rest of the loop.

@@ -33,13 +33,13 @@ public class ScatterMissileScript : MonoBehaviour
     {
         // Hitting the background counts only once because explosionHappened latches. A player hit
         // only queues the explosion.
-        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(((object)(other.gameObject)), "tag"), "Background") && explosionHappened != 1)
+        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(other.gameObject, "tag"), "Background") && explosionHappened != 1)
         {
             explosionHappened = 1;
             doAnExplosion = 1;
         }
 
-        if ((RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(((object)(other.gameObject)), "tag"), "Player") && explosionHappened != 1))
+        if ((RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(other.gameObject, "tag"), "Player") && explosionHappened != 1))
         {
             doAnExplosion = 1;
         }

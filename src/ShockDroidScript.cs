@@ -56,12 +56,12 @@ public class ShockDroidScript : MonoBehaviour
 
     public virtual void OnCollisionEnter(Collision colInfo)
     {
-        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(((object)(colInfo.gameObject)), "tag"), "PlayerBullet"))
+        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(colInfo.gameObject, "tag"), "PlayerBullet"))
         {
             healthVar = healthVar - playerBulletVar;
         }
 
-        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(((object)(colInfo.gameObject)), "tag"), "Missile"))
+        if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(colInfo.gameObject, "tag"), "Missile"))
         {
             healthVar = healthVar - hovercraftMissileVar;
         }

@@ -1,6 +1,6 @@
 // Replacement for UnityScript's runtime (namespace UnityScript.Lang), written from its callers in
 // src/: late-bound reads and calls, the list enumerator that writes back, struct copies written back
-// up their chain, the Array list and the length extension.
+// up their chain, and the Array list.
 using System;
 using System.Collections;
 using System.Linq;
@@ -14,11 +14,6 @@ namespace UnityScript.Lang
     {
         public int length => Count;
         public void Add(object value) => List.Add(value);
-    }
-
-    public static class Extensions
-    {
-        public static int get_length(System.Array array) => array.Length;
     }
 
     public static class UnityRuntimeServices

@@ -34,14 +34,13 @@ public class DestructibleScript : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		bool y = true;
 		if (healthVar <= 0)
 		{
 			Instantiate(explosionVar, transform.position, transform.rotation);
 			Destroy(gameObject);
 			// Destroy only takes effect at the end of the frame, so this block still runs and can
 			// read this object's position.
-			if (displayMessage == y)
+			if (displayMessage)
 			{
 				object x = Instantiate(overlayObj, transform.position, transform.rotation);
 				tempComp = UnityRuntimeServices.Invoke(x, "GetComponent", new object[]{"TriggerStoryTextScript"}, typeof(MonoBehaviour));

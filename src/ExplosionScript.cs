@@ -38,10 +38,7 @@ public class ExplosionScript : MonoBehaviour
     
     public virtual void  OnTriggerEnter ( Collider other  )
     {
-        bool affectAll = true;
-        
-        // The hidden true constant makes this a plain check that affectAllRigidBodies is set.
-        if (affectAll == affectAllRigidBodies
+        if (affectAllRigidBodies
             && other.rigidbody != null)
         {
             other.rigidbody.AddExplosionForce(explosionForce, transform.position, explosionRadius, upwardsForce);
@@ -60,11 +57,9 @@ public class ExplosionScript : MonoBehaviour
     
     public virtual void  OnTriggerStay ( Collider other  )
     {
-        bool affectAll = true;
-        
         // While affectAllRigidBodies is set, bodies inside the trigger are pushed again on every
         // physics step.
-        if (affectAll == affectAllRigidBodies
+        if (affectAllRigidBodies
             && other.rigidbody != null)
         {
             other.rigidbody.AddExplosionForce(explosionForce, transform.position, explosionRadius, upwardsForce);

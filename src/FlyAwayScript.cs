@@ -23,15 +23,13 @@ public class FlyAwayScript : MonoBehaviour
     
     public virtual void  Update ()
     {
-        bool boo = true;
-        
         if (enabledVar == 1)
         {
             // The object moves toward a world position, while the lift only pitches locally until
             // its x angle reaches 270.
             transform.position = Vector3.MoveTowards(transform.position, endPosition, speedVar * Time.deltaTime);
             // The step is cut to what is left, so the last step lands on 270 and the lift stops.
-            if (Mathf.Approximately(liftObj.transform.localEulerAngles.x, 270) != boo)
+            if (!Mathf.Approximately(liftObj.transform.localEulerAngles.x, 270))
             {
                 liftObj.transform.Rotate(Mathf.Min(speedVar * Time.deltaTime, Mathf.Abs(liftObj.transform.localEulerAngles.x - 270)), 0, 0);
             }

@@ -25,7 +25,6 @@ public class LandVehicleScript : MonoBehaviour
 
     public virtual void FixedUpdate () 
     {
-        bool isKinematicVar = true;
         // enabledVehicle starts at 0, so the vehicle stays braked until something sets it to 1.
         if (enabledVehicle == 0 )
         {
@@ -47,7 +46,7 @@ public class LandVehicleScript : MonoBehaviour
         {
 
             // Driving needs a non-kinematic body so that wheel torque can move it.
-            if ( rigidbody.isKinematic == isKinematicVar )
+            if ( rigidbody.isKinematic )
             {
                 rigidbody.isKinematic = false;
             }

@@ -15,14 +15,12 @@ public class MissileScript : MonoBehaviour
 
     public void OnCollisionEnter (Collision other) 
     {
-        bool collisionVar = true;
-
-        if ( collisionWithGround == collisionVar && other.gameObject.tag == "Background" )
+        if ( collisionWithGround && other.gameObject.tag == "Background" )
         {
             doAnExplosion = 1;
         }
 
-        if ( collisionWithEverything == collisionVar )
+        if ( collisionWithEverything )
         {
             doAnExplosion = 1;
         }
@@ -37,8 +35,6 @@ public class MissileScript : MonoBehaviour
 
     public void Update () 
     {
-        bool isKinematicVar = true;
-
         // Once missileLife runs out, Explosion is called, but only once: an exploded missile
         // waits for its destroy.
         if ( Mathf.Abs(timeNow-Time.time) <= missileLife || explosionHappened == 1 )
@@ -51,7 +47,7 @@ public class MissileScript : MonoBehaviour
 
         if ( !(explosionHappened == 1) )
         {
-            if (constantVelocity == isKinematicVar )
+            if ( constantVelocity )
             {
                 // The velocity is set to missileSpeed along the local y axis, so the speed stays
                 // the same.

@@ -10,9 +10,7 @@ public class PhysicsFixScript : MonoBehaviour
 {
     public void Update () 
     {
-        bool whoaVariable = true;
-
-        if ( printValues == whoaVariable )
+        if ( printValues )
         {
             print(gameObject.name + ":   velocity:  "+ rigidbody.velocity);
             print(gameObject.name + ":   angular velocity:  "+ rigidbody.angularVelocity);
@@ -22,7 +20,7 @@ public class PhysicsFixScript : MonoBehaviour
         // axis fixes are kept.
         Vector3 tempVec = rigidbody.velocity;
 
-        if ( correctValues == whoaVariable )
+        if ( correctValues )
         {
             // For example, with maxX 1 a velocity x of 3 becomes 1, while y and z stay as they
             // are.
@@ -60,9 +58,7 @@ public class PhysicsFixScript : MonoBehaviour
     /// </summary>
     public void FixedUpdate () 
     {
-        bool whoaVariable = true;
-
-        if ( printValues == whoaVariable )
+        if ( printValues )
         {
             print(gameObject.name + ":   velocity:  "+ rigidbody.velocity);
             print(gameObject.name + ":   angular velocity:  "+ rigidbody.angularVelocity);
@@ -70,7 +66,7 @@ public class PhysicsFixScript : MonoBehaviour
 
         Vector3 tempVec = rigidbody.velocity;
 
-        if ( correctValues == whoaVariable )
+        if ( correctValues )
         {
             if (!(tempVec.x <= maxX))
             {

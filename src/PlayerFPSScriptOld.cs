@@ -76,7 +76,6 @@ public class PlayerFPSScriptOld : MonoBehaviour
     public virtual void FixedUpdate()
     {
         UnityEngine.Vector3 moveVar = default(UnityEngine.Vector3);
-        bool tempBool = true;
         // jumping below 1 is treated as no jump. At 1 or above it decays by 10% per step, e.g. 10,
         // 9, 8.1, until it drops under 1.
         if (jumping < 1)
@@ -112,7 +111,7 @@ public class PlayerFPSScriptOld : MonoBehaviour
         }
 
         // Walking, jumping, turning and running take input only while grounded and not mid-jump.
-        if ((controller.isGrounded == tempBool && jumping == 0))
+        if ((controller.isGrounded && jumping == 0))
         {
             if (Input.GetAxis("Vertical") != 0)
             {

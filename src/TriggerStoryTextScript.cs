@@ -40,9 +40,8 @@ public class TriggerStoryTextScript : MonoBehaviour {
 	}
 	
 	public virtual void Start () {
-		bool doIt = true;
 		// Quick text plays its sound once at spawn; setting playedSound stops a second play.
-		if(quickTextObj == doIt && playSound == doIt && playedSound == 0){
+		if(quickTextObj && playSound && playedSound == 0){
 			audio.clip=soundFX[soundIndex];
 			audio.Play();
 			playedSound=1;
@@ -50,8 +49,7 @@ public class TriggerStoryTextScript : MonoBehaviour {
 	}
 	
 	public virtual void OnGUI () {
-		bool doIt = true;
-		if(isDamageObjVar == doIt){
+		if(isDamageObjVar){
 			// The overlay covers the camera's pixel size for overlayIconTime seconds from Awake,
 			// then the object removes itself.
 			if(Mathf.Abs(Time.time - timerVar)<overlayIconTime){
@@ -61,7 +59,7 @@ public class TriggerStoryTextScript : MonoBehaviour {
 				Destroy(this.gameObject);
 			}
 		}
-		if(quickTextObj == doIt){
+		if(quickTextObj){
 			if(Mathf.Abs(Time.time - timerVar)<textMessageTime){
 				GUI.Box( new Rect(textMessagePosition.x, textMessagePosition.y, textMessageSize.x, textMessageSize.y),textMessageText[0]);
 			}
@@ -69,9 +67,9 @@ public class TriggerStoryTextScript : MonoBehaviour {
 				Destroy(this.gameObject);
 			}
 		}
-		if(textMessageObjVar == doIt && enabledVar == 1){	
+		if(textMessageObjVar && enabledVar == 1){	
 			// Widens the box to the full camera width on every GUI pass while this flag is set.
-			if(defaultToMiddle == doIt){
+			if(defaultToMiddle){
 				textMessageSize.x = Camera.main.pixelWidth;
 			}	
 			if(Mathf.Abs(Time.time - timerVar)<textMessageTime){
@@ -95,14 +93,13 @@ public class TriggerStoryTextScript : MonoBehaviour {
 				enabledVar = 0;
 			}
 		}
-		if(achievementObjVar == doIt){
+		if(achievementObjVar){
 		
 		}
 	}
 	
 	public virtual void OnTriggerEnter ( Collider other  )  {
-		bool doIt = true;
-		if(other.tag == "MainCamera" && enabledVar!= 1 && textMessageObjVar == doIt){
+		if(other.tag == "MainCamera" && enabledVar!= 1 && textMessageObjVar){
 			// The counter rises before the check. With textMessageHowManyTimes 2, the first two
 			// entries show the text and the third entry destroys the object.
 			textMessageCounter++;
@@ -110,7 +107,7 @@ public class TriggerStoryTextScript : MonoBehaviour {
 				enabledVar = 1;
 				timerVar = Time.time;
 				// playedSound is not set here, so the sound replays on every allowed entry.
-				if(playSound == doIt && playedSound==0 ){
+				if(playSound && playedSound==0 ){
 					audio.clip = soundFX[soundIndex];
 					audio.Play();
 				}

@@ -185,9 +185,8 @@ public class CameraScript : MonoBehaviour
                 audio.clip = audioButton;
                 audio.Play();
             }
-            var temp = new string[] { "Easy", "Normal", "Hard" };
             // Toolbar index 0, 1 or 2 selects the divisor 3, 2 or 1 in ChangeHealth.
-            stateOfDifficulty = GUI.Toolbar(new Rect(camera.pixelWidth / 2 - xPlacement, 4 * ySpacingForOptions + yPlacement, widthOfButtons, 30), stateOfDifficulty, temp);
+            stateOfDifficulty = GUI.Toolbar(new Rect(camera.pixelWidth / 2 - xPlacement, 4 * ySpacingForOptions + yPlacement, widthOfButtons, 30), stateOfDifficulty, new string[] { "Easy", "Normal", "Hard" });
             if (GUI.Button(new Rect(camera.pixelWidth / 2 - xPlacement, 5 * ySpacingForOptions + yPlacement, widthOfButtons, 30), "Back to Main Menu"))
             {
                 // Time and audio restart, or the next level would begin paused.

@@ -17,10 +17,9 @@ public class FallingPodScript : MonoBehaviour
         {
             // The pod drops straight down toward the terrain height under it, at speedVar units
             // per second.
-            float y = Mathf.MoveTowards(transform.position.y, Terrain.activeTerrain.SampleHeight(transform.position), speedVar * Time.deltaTime);
-			Vector3 position = transform.position;
-			position.y = y;
-			transform.position = position;
+            Vector3 position = transform.position;
+            position.y = Mathf.MoveTowards(transform.position.y, Terrain.activeTerrain.SampleHeight(transform.position), speedVar * Time.deltaTime);
+            transform.position = position;
         }
         // MoveTowards stops exactly on the terrain height, so <= is met on landing. enabledVar
         // makes the hatch burst happen only once.

@@ -107,23 +107,17 @@ public class FloaterBotScript : MonoBehaviour
             // After LookAt, x is forced to 270, yaw is turned by 270 and z set to 90. Those
             // offsets line up the gun model's own axes with the aim.
             gunVar.transform.LookAt(playerObj.transform);
-            int x = 270;
-            
 			Vector3 eulerAngles1;
 			eulerAngles1 = gunVar.transform.eulerAngles;
-			eulerAngles1.x = x;
+			eulerAngles1.x = 270;
 			gunVar.transform.eulerAngles = eulerAngles1;
-            float y = gunVar.transform.eulerAngles.y+270;
-            
 			Vector3 eulerAngles;
 			eulerAngles = gunVar.transform.eulerAngles;
-			eulerAngles.y = y;
+			eulerAngles.y = gunVar.transform.eulerAngles.y+270;
 			gunVar.transform.eulerAngles = eulerAngles;
-            int z = 90;
-            
 			Vector3 eulerAngles2;
 			eulerAngles2 = gunVar.transform.eulerAngles;
-			eulerAngles2.z = z;
+			eulerAngles2.z = 90;
 			gunVar.transform.eulerAngles = eulerAngles2;
             // Taking Abs of the elapsed time fires a missile at most once per waitShoot seconds.
             if ((Mathf.Abs(lastShoot - Time.time) > waitShoot))
@@ -138,21 +132,17 @@ public class FloaterBotScript : MonoBehaviour
         }
         // Height is reset every frame to terrain plus heightVar, so any vertical motion is
         // overwritten.
-        float y2 = Terrain.activeTerrain.SampleHeight(transform.position)+heightVar;
-        
         Vector3 position;
         position = transform.position;
-        position.y = y2;
+        position.y = Terrain.activeTerrain.SampleHeight(transform.position)+heightVar;
         transform.position = position;
         if (targetBoxObjInstantiate != null)
         {
             targetBoxObjInstantiate.transform.position = transform.position;
             // The target marker sits 15 units above the bot.
-            float y3 = targetBoxObjInstantiate.transform.position.y+15;
-            
 			Vector3 position2;
 			position2 = targetBoxObjInstantiate.transform.position;
-			position2.y = y3;
+			position2.y = targetBoxObjInstantiate.transform.position.y+15;
 			targetBoxObjInstantiate.transform.position = position2;
         }
     }

@@ -119,17 +119,13 @@ public class FloatingAndroidScript : MonoBehaviour
             Vector3 dir = playerObj.transform.position-transform.position;
             Quaternion desiredRotation = Quaternion.LookRotation(dir);
             transform.rotation = Quaternion.RotateTowards(transform.rotation, desiredRotation, rotationSpeed * Time.deltaTime);
-            int x = 0;
-            
 			Vector3 eulerAngles1;
 			eulerAngles1 = transform.eulerAngles;
-			eulerAngles1.x = x;
+			eulerAngles1.x = 0;
 			transform.eulerAngles = eulerAngles1;
-            int z = 0;
-            
 			Vector3 eulerAngles;
 			eulerAngles = transform.eulerAngles;
-			eulerAngles.z = z;
+			eulerAngles.z = 0;
 			transform.eulerAngles = eulerAngles;
             // Thrust is applied only while the android is farther than distanceToMove from the
             // player, so it holds that distance.
@@ -148,20 +144,16 @@ public class FloatingAndroidScript : MonoBehaviour
             }
             // Height is pinned to terrain plus heightVar after the physics forces, so the body
             // never climbs or falls on its own.
-            float y = Terrain.activeTerrain.SampleHeight(transform.position)+heightVar;
-            
             Vector3 position;
             position = transform.position;
-            position.y = y;
+            position.y = Terrain.activeTerrain.SampleHeight(transform.position)+heightVar;
             transform.position = position;
         }
         if (enabledVar == 0)
         {
-            float y2 = Terrain.activeTerrain.SampleHeight(transform.position)+heightVar;
-            
 			Vector3 position2;
 			position2 = transform.position;
-			position2.y = y2;
+			position2.y = Terrain.activeTerrain.SampleHeight(transform.position)+heightVar;
 			transform.position = position2;
             // When inactive it returns to its start point and stops within distanceToMove of it.
             // If it sits exactly on startPos, the zero direction gives LookRotation nothing to
@@ -169,17 +161,13 @@ public class FloatingAndroidScript : MonoBehaviour
             Vector3 dir2 = startPos-transform.position;
             Quaternion desiredRotation2 = Quaternion.LookRotation(dir2);
             transform.rotation = Quaternion.RotateTowards(transform.rotation, desiredRotation2, rotationSpeed * Time.deltaTime);
-            int x2 = 0;
-            
 			Vector3 eulerAngles3;
 			eulerAngles3 = transform.eulerAngles;
-			eulerAngles3.x = x2;
+			eulerAngles3.x = 0;
 			transform.eulerAngles = eulerAngles3;
-            int z2 = 0;
-            
 			Vector3 eulerAngles2;
 			eulerAngles2 = transform.eulerAngles;
-			eulerAngles2.z = z2;
+			eulerAngles2.z = 0;
 			transform.eulerAngles = eulerAngles2;
             if (distanceToMove < Vector3.Distance(transform.position, startPos))
             {

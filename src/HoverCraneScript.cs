@@ -67,23 +67,17 @@ public class HoverCraneScript : MonoBehaviour
             if (Physics.Raycast(centerOfMassObj.transform.position, new Vector3(0, -1, 0), rayLength))
             {
                 rigidbody.AddRelativeForce(new Vector3(0, hoverLift, 0));
-                int x = 0;
-                
 				Vector3 angularVelocity;
 				angularVelocity = rigidbody.angularVelocity;
-				angularVelocity.x = x;
+				angularVelocity.x = 0;
 				rigidbody.angularVelocity = angularVelocity;
-                int y = 0;
-                
 				Vector3 angularVelocity2;
 				angularVelocity2 = rigidbody.angularVelocity;
-				angularVelocity2.y = y;
+				angularVelocity2.y = 0;
 				rigidbody.angularVelocity = angularVelocity2;
-                int z = 0;
-                
 				Vector3 angularVelocity3;
 				angularVelocity3 = rigidbody.angularVelocity;
-				angularVelocity3.z = z;
+				angularVelocity3.z = 0;
 				rigidbody.angularVelocity = angularVelocity3;
             }
             if (Input.GetAxis("Vertical") != 0)
@@ -130,11 +124,9 @@ public class HoverCraneScript : MonoBehaviour
                 }
             }
             // Yaw followed by pitch can add roll, so z is cleared each step.
-            int z3 = 0;
-            
 			Vector3 localEulerAngles;
 			localEulerAngles = cameraObj.transform.localEulerAngles;
-			localEulerAngles.z = z3;
+			localEulerAngles.z = 0;
 			cameraObj.transform.localEulerAngles = localEulerAngles;
             if (vehicleDown)
             {

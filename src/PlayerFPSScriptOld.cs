@@ -27,18 +27,12 @@ public class PlayerFPSScriptOld : MonoBehaviour
         UnityRuntimeServices.Invoke(cameraComp, "ChangeTarget", (new object[] { cameraObj }), typeof(MonoBehaviour));
         // Clears pitch and then roll on spawn so the avatar stands upright whatever rotation it
         // was created with.
-        int resetPitch = 0;
         UnityEngine.Vector3 pitchAngles = transform.eulerAngles;
-        float newPitch;
-        pitchAngles.x = newPitch = resetPitch;
-        UnityEngine.Vector3 newPitchAngles;
-        transform.eulerAngles = newPitchAngles = pitchAngles;
-        int resetRoll = 0;
+        pitchAngles.x = 0;
+        transform.eulerAngles = pitchAngles;
         UnityEngine.Vector3 rollAngles = transform.eulerAngles;
-        float newRoll;
-        rollAngles.z = newRoll = resetRoll;
-        UnityEngine.Vector3 newRollAngles;
-        transform.eulerAngles = newRollAngles = rollAngles;
+        rollAngles.z = 0;
+        transform.eulerAngles = rollAngles;
     }
 
     /// <summary>

@@ -14,10 +14,9 @@ public class RotateObjectScript : MonoBehaviour
     {
         GameObject rotatedObject;
         int i = 0;
-        GameObject[] objects = objectsVar;
-        for (var objectCount = objects.Length; i < objectCount; i++)
+        for (var objectCount = objectsVar.Length; i < objectCount; i++)
         {
-            rotatedObject = objects[i];
+            rotatedObject = objectsVar[i];
             // A null entry in objectsVar throws here and stops the rest of the loop.
             rotatedObject.transform.Rotate((rotationSpeed * Time.deltaTime));
         }

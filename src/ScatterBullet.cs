@@ -21,10 +21,8 @@ public class ScatterBullet : MonoBehaviour
     {
         float newHeight = (transform.position.y + (bulletSpeed * Time.deltaTime));
         Vector3 position = transform.position;
-        float newY;
-        position.y = newY = newHeight;
-        Vector3 newPosition;
-        transform.position = newPosition = position;
+        position.y = newHeight;
+        transform.position = position;
         transform.Rotate(0, rotateVar * Time.deltaTime, 0);
         // Bursting needs y at or above heightToExplode, so a non-positive bulletSpeed from below
         // never bursts.

@@ -96,18 +96,12 @@ public class ShockDroidScript : MonoBehaviour
             // Turns at most rotationSpeed degrees per second toward the player. Pitch and roll are
             // then zeroed so it stays level.
             transform.rotation = Quaternion.RotateTowards(transform.rotation, damping, rotationSpeed * Time.deltaTime);
-            int zeroPitch = 0;
             pitchAngles = transform.eulerAngles;
-            float newPitch;
-            pitchAngles.x = newPitch = zeroPitch;
-            Vector3 newPitchAngles;
-            transform.eulerAngles = newPitchAngles = pitchAngles;
-            int zeroRoll = 0;
+            pitchAngles.x = 0;
+            transform.eulerAngles = pitchAngles;
             rollAngles = transform.eulerAngles;
-            float newRoll;
-            rollAngles.z = newRoll = zeroRoll;
-            Vector3 newRollAngles;
-            transform.eulerAngles = newRollAngles = rollAngles;
+            rollAngles.z = 0;
+            transform.eulerAngles = rollAngles;
             // Thrust is applied only while the player is farther than distanceToMove, so it stops
             // at that range.
             if (!(distanceToMove >= Vector3.Distance(transform.position, playerObj.transform.position)))
@@ -129,10 +123,8 @@ public class ShockDroidScript : MonoBehaviour
                 // vertical physics motion is overwritten.
                 terrainHeight = (Terrain.activeTerrain.SampleHeight(transform.position) + heightVar);
                 terrainPosition = transform.position;
-                float newTerrainY;
-                terrainPosition.y = newTerrainY = terrainHeight;
-                Vector3 newTerrainPosition;
-                transform.position = newTerrainPosition = terrainPosition;
+                terrainPosition.y = terrainHeight;
+                transform.position = terrainPosition;
             }
 
             else
@@ -140,10 +132,8 @@ public class ShockDroidScript : MonoBehaviour
                 // Without terrain the droid holds the absolute height setHeightVar.
                 fixedHeight = setHeightVar;
                 fixedPosition = transform.position;
-                float newFixedY;
-                fixedPosition.y = newFixedY = fixedHeight;
-                Vector3 newFixedPosition;
-                transform.position = newFixedPosition = fixedPosition;
+                fixedPosition.y = fixedHeight;
+                transform.position = fixedPosition;
             }
         }
 
@@ -154,20 +144,16 @@ public class ShockDroidScript : MonoBehaviour
             {
                 idleTerrainHeight = (Terrain.activeTerrain.SampleHeight(transform.position) + heightVar);
                 idleTerrainPosition = transform.position;
-                float newIdleTerrainY;
-                idleTerrainPosition.y = newIdleTerrainY = idleTerrainHeight;
-                Vector3 newIdleTerrainPosition;
-                transform.position = newIdleTerrainPosition = idleTerrainPosition;
+                idleTerrainPosition.y = idleTerrainHeight;
+                transform.position = idleTerrainPosition;
             }
 
             else
             {
                 idleFixedHeight = setHeightVar;
                 Vector3 idleFixedPosition = transform.position;
-                float newIdleFixedY;
-                idleFixedPosition.y = newIdleFixedY = idleFixedHeight;
-                Vector3 newIdleFixedPosition;
-                transform.position = newIdleFixedPosition = idleFixedPosition;
+                idleFixedPosition.y = idleFixedHeight;
+                transform.position = idleFixedPosition;
             }
         }
     }

@@ -42,8 +42,8 @@ public class DestructibleScript : MonoBehaviour
 			// read this object's position.
 			if (displayMessage)
 			{
-				object x = Instantiate(overlayObj, transform.position, transform.rotation);
-				tempComp = UnityRuntimeServices.Invoke(x, "GetComponent", new object[]{"TriggerStoryTextScript"}, typeof(MonoBehaviour));
+				object overlay = Instantiate(overlayObj, transform.position, transform.rotation);
+				tempComp = UnityRuntimeServices.Invoke(overlay, "GetComponent", new object[]{"TriggerStoryTextScript"}, typeof(MonoBehaviour));
 				RuntimeServices.SetProperty(tempComp, "quickTextObj", true);
 				RuntimeServices.SetProperty(tempComp, "defaultToMiddle", true);
 				// Sets element 0 of the text array on the overlay's story component.

@@ -36,16 +36,16 @@ public class DoorScript : MonoBehaviour
         // frame.
         if (!allKeysFound)
         {
-            int var = 0;
+            int keysFound = 0;
             
             for (int keyIndex = 0, keyCount = destroyedObj.Length; keyIndex < keyCount; keyIndex++)
             {
                 GameObject keyObj = destroyedObj[keyIndex];
                 
                 if (keyObj == null)
-                    var = var + 1;
+                    keysFound = keysFound + 1;
             }
-            if (var == destroyedObj.Length)
+            if (keysFound == destroyedObj.Length)
             {
                 allKeysFound = true;
             }

@@ -62,10 +62,10 @@ public class FloatingAndroidScript : MonoBehaviour
             enabledVar = 1;
             // HovercraftControls is found by name and called late-bound, so when the player is on
             // foot with no such component this step is skipped.
-            object android = playerObj.transform.root.GetComponent("HovercraftControls");
-            if (!RuntimeServices.EqualityOperator(android, null))
+            object hovercraftControls = playerObj.transform.root.GetComponent("HovercraftControls");
+            if (!RuntimeServices.EqualityOperator(hovercraftControls, null))
             {
-                UnityRuntimeServices.Invoke(android, "AddTarget", new object[] {gameObject}, typeof(MonoBehaviour));
+                UnityRuntimeServices.Invoke(hovercraftControls, "AddTarget", new object[] {gameObject}, typeof(MonoBehaviour));
             }
         }
     }
@@ -76,10 +76,10 @@ public class FloatingAndroidScript : MonoBehaviour
             || other.tag == "MainCamera")
         {
             enabledVar = 0;
-            object android = playerObj.transform.root.GetComponent("HovercraftControls");
-            if (!RuntimeServices.EqualityOperator(android, null))
+            object hovercraftControls = playerObj.transform.root.GetComponent("HovercraftControls");
+            if (!RuntimeServices.EqualityOperator(hovercraftControls, null))
             {
-                UnityRuntimeServices.Invoke(android, "RemoveTarget", new object[] {gameObject}, typeof(MonoBehaviour));
+                UnityRuntimeServices.Invoke(hovercraftControls, "RemoveTarget", new object[] {gameObject}, typeof(MonoBehaviour));
             }
         }
     }

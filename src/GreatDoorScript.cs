@@ -23,7 +23,7 @@ public class GreatDoorScript : MonoBehaviour
     
     public virtual void  Update ()
     {
-        int x = 0;
+        int targetsGone = 0;
         
         // A target counts as gone once it is destroyed. An empty array opens the gate on the first
         // frame.
@@ -33,21 +33,21 @@ public class GreatDoorScript : MonoBehaviour
             
             if (destroyedItem == null)
             {
-                x = x+1;
+                targetsGone = targetsGone+1;
             }
         }
         
-        if (x == destroyedObj.Length
+        if (targetsGone == destroyedObj.Length
             && enabledVar == 0)
         {
             // enabledVar set to 1 makes the message and the clean-up happen only once.
             enabledVar = 1;
-            object anObj = Instantiate(overlayObj, transform.position, transform.rotation);
+            object overlay = Instantiate(overlayObj, transform.position, transform.rotation);
             object tempComp;
             
             // The overlay's text component is set up late-bound by name. Its prefab must hold
             // TriggerStoryTextScript with these members.
-            tempComp = UnityRuntimeServices.Invoke(anObj, "GetComponent", new object[] {"TriggerStoryTextScript"}, typeof(MonoBehaviour));
+            tempComp = UnityRuntimeServices.Invoke(overlay, "GetComponent", new object[] {"TriggerStoryTextScript"}, typeof(MonoBehaviour));
             RuntimeServices.SetProperty(tempComp, "quickTextObj", true);
             RuntimeServices.SetProperty(tempComp, "defaultToMiddle", true);
             // SetSlice writes stringVar into index 0 of the textMessageText array.

@@ -92,35 +92,35 @@ public class HoverCraneScript : MonoBehaviour
             }
             if (Input.GetAxis("Mouse X") != 0)
             {
-                float x2 = mouseMove*Input.GetAxis("Mouse X");
-                float y2 = cameraObj.transform.localEulerAngles.y;
+                float mouseX = mouseMove*Input.GetAxis("Mouse X");
+                float lookY = cameraObj.transform.localEulerAngles.y;
                 // Local angles wrap to 0..360. Right turns are allowed while the angle is at most
                 // rightLookMax or in the left half (>=180), and left turns while it is at least
                 // leftLookMax or in the right half, so the view stays between the limits.
-                if ((x2 > 0
-                    && (y2 <= rightLookMax
-                    || y2 >= 180))
-                    || (x2 < 0
-                    && (y2 >= leftLookMax
-                    || y2 <= 180)))
+                if ((mouseX > 0
+                    && (lookY <= rightLookMax
+                    || lookY >= 180))
+                    || (mouseX < 0
+                    && (lookY >= leftLookMax
+                    || lookY <= 180)))
                 {
-                    cameraObj.transform.Rotate(0, x2, 0, Space.Self);
+                    cameraObj.transform.Rotate(0, mouseX, 0, Space.Self);
                 }
             }
             if (Input.GetAxis("Mouse Y") != 0)
             {
                 // Mouse Y is inverted. The same wrapped-range test keeps pitch between upLookMax
                 // and downLookMax.
-                float x3 = mouseMove*Input.GetAxis("Mouse Y")*-1;
-                float y3 = cameraObj.transform.localEulerAngles.x;
-                if ((x3 > 0
-                    && (y3 <= downLookMax
-                    || y3 >= 180))
-                    || (x3 < 0
-                    && (y3 >= upLookMax
-                    || y3 <= 180)))
+                float mouseY = mouseMove*Input.GetAxis("Mouse Y")*-1;
+                float lookX = cameraObj.transform.localEulerAngles.x;
+                if ((mouseY > 0
+                    && (lookX <= downLookMax
+                    || lookX >= 180))
+                    || (mouseY < 0
+                    && (lookX >= upLookMax
+                    || lookX <= 180)))
                 {
-                    cameraObj.transform.Rotate(x3, 0, 0);
+                    cameraObj.transform.Rotate(mouseY, 0, 0);
                 }
             }
             // Yaw followed by pitch can add roll, so z is cleared each step.

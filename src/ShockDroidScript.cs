@@ -79,7 +79,7 @@ public class ShockDroidScript : MonoBehaviour
         }
 
         Vector3 directionVar;
-        Quaternion damping;
+        Quaternion desiredRotation;
         float terrainHeight;
         Vector3 pitchAngles;
         float fixedHeight;
@@ -92,10 +92,10 @@ public class ShockDroidScript : MonoBehaviour
         if (enabledVar == 1)
         {
             directionVar = (playerObj.transform.position - transform.position);
-            damping = Quaternion.LookRotation(directionVar);
+            desiredRotation = Quaternion.LookRotation(directionVar);
             // Turns at most rotationSpeed degrees per second toward the player. Pitch and roll are
             // then zeroed so it stays level.
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, damping, rotationSpeed * Time.deltaTime);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, desiredRotation, rotationSpeed * Time.deltaTime);
             pitchAngles = transform.eulerAngles;
             pitchAngles.x = 0;
             transform.eulerAngles = pitchAngles;
@@ -111,7 +111,7 @@ public class ShockDroidScript : MonoBehaviour
 
             // Fires only when the aim is within angleAllowed degrees of the player and more than
             // timeToShoot seconds have passed since the last shot.
-            if (!(angleAllowed <= Quaternion.Angle(damping, transform.rotation)) && !(timeToShoot >= Mathf.Abs((Time.time - lastTimeShot))))
+            if (!(angleAllowed <= Quaternion.Angle(desiredRotation, transform.rotation)) && !(timeToShoot >= Mathf.Abs((Time.time - lastTimeShot))))
             {
                 lastTimeShot = Time.time;
                 Instantiate(bulletPrefab, muzzleOne.transform.position, muzzleOne.transform.rotation);

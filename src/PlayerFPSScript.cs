@@ -125,7 +125,7 @@ public class PlayerFPSScript : MonoBehaviour
             // does not spawn inside the ground.
             if ((this.isCrouch == 1))
             {
-                raisedHeight = RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(crouchPlayer, "transform"), "position"), "y"), 1.200000f);
+                raisedHeight = RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(crouchPlayer, "transform"), "position"), "y"), 1.2f);
                 crouchTransform = UnityRuntimeServices.GetProperty(crouchPlayer, "transform");
                 crouchPosition = UnityRuntimeServices.GetProperty(crouchTransform, "position");
                 RuntimeServices.SetProperty(crouchPosition, "y", raisedHeight);
